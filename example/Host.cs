@@ -26,6 +26,7 @@ namespace Example
         public static readonly Dictionary<string, Func<Host, string, Scene>> Scenes = new Dictionary<string, Func<Host, string, Scene>>
         {
             ["UIIcons"] = (host, mode) => UIIconsScene.Build(host),
+            ["CitizenNeedsGym"] = (host, mode) => CitizenNeedsGymScene.Build(host),
         };
 
         public TextWriter Out { get; }
@@ -174,6 +175,7 @@ namespace Example
         private static object Key(IDictionary dictionary, string key)
         {
             Type type = dictionary.GetType().GetGenericArguments()[0];
+            if (key.StartsWith("#") && int.TryParse(key.Substring(1), out int index)) return dictionary.Keys.Cast<object>().ElementAt(index);
             return type.IsEnum ? Enum.Parse(type, key) : type == typeof(string) ? key
                 : dictionary.Keys.Cast<object>().FirstOrDefault(k => Describe(k) == key) ?? Convert.ChangeType(key, type, CultureInfo.InvariantCulture);
         }
@@ -283,7 +285,7 @@ namespace Example
             {
                 Out.WriteLine($"  {name} = {Describe(member)}");
                 if (member is IEnumerable items && !(member is string))
-                    foreach ((object item, int i) in items.Cast<object>().Select((x, i) => (x, i)))
+                    foreach ((object item, int i) in (items is IDictionary map ? Entries(map).Cast<object>() : items.Cast<object>()).Select((x, i) => (x, i)))
                         Out.WriteLine($"    [{Describe(item is DictionaryEntry d ? d.Key : i)}] {Describe(item is DictionaryEntry e ? e.Value : item, 2)}");
             }
         }
@@ -302,6 +304,12 @@ namespace Example
                     yield return (f.Name.StartsWith("<") ? f.Name.Substring(1, f.Name.IndexOf('>') - 1) : f.Name, f.GetValue(value));
         }
 
+        /// <summary>A dictionary's entries (a generic one enumerates key-value pairs otherwise).</summary>
+        private static IEnumerable<DictionaryEntry> Entries(IDictionary dictionary)
+        {
+            for (IDictionaryEnumerator e = dictionary.GetEnumerator(); e.MoveNext();) yield return e.Entry;
+        }
+
         public static string Describe(object value, int depth = 1)
         {
             switch (value)
@@ -317,7 +325,7 @@ namespace Example
                 case DictionaryEntry entry:
                     return $"{Describe(entry.Key, depth)}: {Describe(entry.Value, depth)}";
                 case IDictionary dictionary:
-                    return depth <= 0 ? $"({dictionary.Count})" : "{" + string.Join(", ", dictionary.Cast<DictionaryEntry>().Select(e => Describe(e, depth - 1))) + "}";
+                    return depth <= 0 ? $"({dictionary.Count})" : "{" + string.Join(", ", Entries(dictionary).Select(e => Describe(e, depth - 1))) + "}";
                 case IEnumerable items:
                     return depth <= 0 ? "[...]" : "[" + string.Join(", ", items.Cast<object>().Select(x => Describe(x, depth - 1))) + "]";
             }

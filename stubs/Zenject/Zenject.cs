@@ -293,7 +293,12 @@ namespace Zenject
         public virtual TValue Create() => (TValue)CreateInternal();
     }
 
-    public class PlaceholderFactory<TParam1, TValue> : PlaceholderFactoryBase
+    public interface IFactory<TParam1, TValue>
+    {
+        TValue Create(TParam1 param1);
+    }
+
+    public class PlaceholderFactory<TParam1, TValue> : PlaceholderFactoryBase, IFactory<TParam1, TValue>
     {
         public virtual TValue Create(TParam1 param1) => (TValue)CreateInternal(param1);
     }
@@ -339,6 +344,10 @@ namespace Zenject
     {
         internal FactoryBinder(DiContainer container) : base(container) { }
         public void FromMethod(Func<DiContainer, TParam1, TValue> method) => Use(a => method(Container, (TParam1)a[0]));
+
+        /// <summary>Each creation goes through a new instance of the given factory.</summary>
+        public void FromFactory<TCustomFactory>() where TCustomFactory : IFactory<TParam1, TValue> =>
+            Use(a => Container.Instantiate<TCustomFactory>().Create((TParam1)a[0]));
     }
 
     public class FactoryBinder<TParam1, TParam2, TParam3, TParam4, TValue, TFactory> : FactoryBinderBase<TValue, TFactory>

@@ -46,6 +46,14 @@ namespace IXRANEX
         }
 
         /// <summary>
+        /// A factory's method: a new injected instance of T.
+        /// </summary>
+        public T CreateScriptableObject<T>(DiContainer container) where T : ScriptableObject
+        {
+            return (T)container.Instantiate(typeof(T));
+        }
+
+        /// <summary>
         /// The generic factory's method: a new injected instance of the given type, parented when asked.
         /// </summary>
         public T CreateScriptableObject<T>(DiContainer container, Type type, bool setParent, Type parentType, object parent)

@@ -1,0 +1,3 @@
+using System;
+
+namespace IXRANEX { [AttributeUsage(AttributeTargets.Class)] public class JsonIgnoreSerializationAttribute : Attribute { } }

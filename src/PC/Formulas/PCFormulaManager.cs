@@ -1,0 +1,6 @@
+namespace PC
+{
+	public class PCFormulaManager : PCManagerWithState<PCFormulaState> { }
+
+	public class PCFormulaState : VMSerializableScriptableObject { }
+}

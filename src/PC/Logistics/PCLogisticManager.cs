@@ -1,0 +1,4 @@
+namespace PC.Logistics
+{
+	public class PCLogisticManager : VMSerializableScriptableObject { }
+}

@@ -1,0 +1,4 @@
+namespace PC.Positions
+{
+	public class PCPositionChangeCommandManager : VMScriptableObject { }
+}
