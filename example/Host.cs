@@ -175,7 +175,7 @@ namespace Example
         private static object Key(IDictionary dictionary, string key)
         {
             Type type = dictionary.GetType().GetGenericArguments()[0];
-            if (key.StartsWith("#") && int.TryParse(key.Substring(1), out int index)) return dictionary.Keys.Cast<object>().ElementAt(index);
+            if (type != typeof(string) && key.StartsWith("#") && int.TryParse(key.Substring(1), out int index)) return dictionary.Keys.Cast<object>().ElementAt(index);
             return type.IsEnum ? Enum.Parse(type, key) : type == typeof(string) ? key
                 : dictionary.Keys.Cast<object>().FirstOrDefault(k => Describe(k) == key) ?? Convert.ChangeType(key, type, CultureInfo.InvariantCulture);
         }
