@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using IXRANEX;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TMPro;
@@ -26,6 +27,7 @@ namespace Example
         public static readonly Dictionary<string, Func<Host, string, Scene>> Scenes = new Dictionary<string, Func<Host, string, Scene>>
         {
             ["UIIcons"] = (host, mode) => UIIconsScene.Build(host),
+            ["SaveLoadGym"] = (host, mode) => SaveLoadGymScene.Build(host),
         };
 
         public TextWriter Out { get; }
@@ -283,7 +285,7 @@ namespace Example
             {
                 Out.WriteLine($"  {name} = {Describe(member)}");
                 if (member is IEnumerable items && !(member is string))
-                    foreach ((object item, int i) in items.Cast<object>().Select((x, i) => (x, i)))
+                    foreach ((object item, int i) in (member is IDictionary map ? Entries(map).Cast<object>() : items.Cast<object>()).Select((x, i) => (x, i)))
                         Out.WriteLine($"    [{Describe(item is DictionaryEntry d ? d.Key : i)}] {Describe(item is DictionaryEntry e ? e.Value : item, 2)}");
             }
         }
@@ -317,7 +319,7 @@ namespace Example
                 case DictionaryEntry entry:
                     return $"{Describe(entry.Key, depth)}: {Describe(entry.Value, depth)}";
                 case IDictionary dictionary:
-                    return depth <= 0 ? $"({dictionary.Count})" : "{" + string.Join(", ", dictionary.Cast<DictionaryEntry>().Select(e => Describe(e, depth - 1))) + "}";
+                    return depth <= 0 ? $"({dictionary.Count})" : "{" + string.Join(", ", Entries(dictionary).Select(e => Describe(e, depth - 1))) + "}";
                 case IEnumerable items:
                     return depth <= 0 ? "[...]" : "[" + string.Join(", ", items.Cast<object>().Select(x => Describe(x, depth - 1))) + "]";
             }
@@ -326,6 +328,12 @@ namespace Example
                 return value.ToString();
             if (depth <= 0) return type.Name;
             return type.Name + " {" + string.Join(", ", Fields(value).Select(f => $"{f.Item1}: {Describe(f.Item2, depth - 1)}")) + "}";
+        }
+
+        /// <summary>A dictionary's entries (a generic dictionary enumerates them as key-value pairs otherwise).</summary>
+        private static IEnumerable<DictionaryEntry> Entries(IDictionary dictionary)
+        {
+            for (IDictionaryEnumerator e = dictionary.GetEnumerator(); e.MoveNext();) yield return e.Entry;
         }
 
         private void Show(GameObject go, int depth)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Sirenix.Serialization;
 using UnityEngine;
 using Zenject;
 

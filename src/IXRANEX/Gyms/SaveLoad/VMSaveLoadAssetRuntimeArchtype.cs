@@ -2,10 +2,7 @@ using System.Collections.Generic;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
 using PC;
-using PC.Citizens.Logistics;
-using PC.Utilities;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using UnityEngine;
 using Zenject;
 

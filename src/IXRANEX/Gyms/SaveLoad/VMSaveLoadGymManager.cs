@@ -6,16 +6,11 @@ using JetBrains.Annotations;
 using Newtonsoft.Json;
 using PC;
 using PC.Citizens;
-using PC.Citizens.Logistics;
 using PC.GameEvents;
 using PC.LevelGenerator;
-using PC.PathFindingGym;
 using PC.Statistics;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using UnityEngine;
-using IXRANEX.Pathfinding;
-using IXRANEX.Pathfinding.Loader;
 using Zenject;
 using Debug = UnityEngine.Debug;
 
