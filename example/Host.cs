@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using IXRANEX;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using TMPro;
@@ -26,6 +27,7 @@ namespace Example
         public static readonly Dictionary<string, Func<Host, string, Scene>> Scenes = new Dictionary<string, Func<Host, string, Scene>>
         {
             ["UIIcons"] = (host, mode) => UIIconsScene.Build(host),
+            ["SaveLoadGym"] = (host, mode) => SaveLoadGymScene.Build(host),
             ["CitizenNeedsGym"] = (host, mode) => CitizenNeedsGymScene.Build(host),
         };
 

@@ -1,3 +1,0 @@
-using System;
-
-namespace IXRANEX { [AttributeUsage(AttributeTargets.Class)] public class JsonIgnoreSerializationAttribute : Attribute { } }
