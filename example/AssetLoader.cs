@@ -78,8 +78,8 @@ namespace Example
         }
     }
 
-    /// <summary>What Unity serializes: public fields, [SerializeField] fields (an auto-property's under
-    /// the property's name), and members marked [JsonProperty]; no delegates.</summary>
+    /// <summary>What Unity and Odin serialize: public fields, [SerializeField] fields (an auto-property's under
+    /// the property's name), [SerializeField] properties, and members marked [JsonProperty]; no delegates.</summary>
     public class UnityContractResolver : DefaultContractResolver
     {
         protected override List<MemberInfo> GetSerializableMembers(Type objectType)
@@ -91,7 +91,7 @@ namespace Example
                 members.InsertRange(0, t.GetFields(flags).Where(f =>
                     !typeof(Delegate).IsAssignableFrom(f.FieldType) && (f.Attributes & FieldAttributes.NotSerialized) == 0 && f.GetCustomAttribute<JsonIgnoreAttribute>() == null &&
                     (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null || f.GetCustomAttribute<JsonPropertyAttribute>() != null)));
-                members.InsertRange(0, t.GetProperties(flags).Where(p => p.GetCustomAttribute<JsonPropertyAttribute>() != null));
+                members.InsertRange(0, t.GetProperties(flags).Where(p => p.GetCustomAttribute<JsonPropertyAttribute>() != null || p.GetCustomAttribute<SerializeField>() != null));
             }
             return members;
         }

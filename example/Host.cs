@@ -26,6 +26,7 @@ namespace Example
         public static readonly Dictionary<string, Func<Host, string, Scene>> Scenes = new Dictionary<string, Func<Host, string, Scene>>
         {
             ["UIIcons"] = (host, mode) => UIIconsScene.Build(host),
+            ["PathFindingGym"] = (host, mode) => PathFindingGymScene.Build(host),
         };
 
         public TextWriter Out { get; }
@@ -356,9 +357,29 @@ namespace Example
                     case Button _:
                         parts.Add("button");
                         break;
+                    case SpriteRenderer sprite:
+                        parts.Add($"sprite at {sprite.transform.position}" + Colour(sprite.color));
+                        break;
+                    case Camera camera:
+                        parts.Add($"camera at {camera.transform.position} size {camera.orthographicSize.ToString("0.##", CultureInfo.InvariantCulture)}");
+                        break;
                 }
             Out.WriteLine(new string(' ', depth * 2) + string.Join("  ", parts));
+            foreach (Renderer renderer in go.GetComponents<Renderer>())
+            foreach (KeyValuePair<string, Texture2D> texture in renderer.sharedMaterial?.textures ?? new Dictionary<string, Texture2D>())
+                ShowTexture(texture.Key, texture.Value, new string(' ', depth * 2 + 2));
             foreach (Transform child in go.transform) Show(child.gameObject, depth + 1);
+        }
+
+        /// <summary>A texture as shown: a letter a colour, top row first, '.' where it is transparent.</summary>
+        private void ShowTexture(string name, Texture2D texture, string indent)
+        {
+            Out.WriteLine($"{indent}{name} {texture.width}x{texture.height}");
+            var letters = new Dictionary<Color, char>();
+            for (int y = texture.height - 1; y >= 0; y--)
+                Out.WriteLine(indent + string.Concat(texture.appliedPixels.Skip(y * texture.width).Take(texture.width).Select(c =>
+                    c.a == 0 ? '.' : letters.TryGetValue(c, out char l) ? l : letters[c] = (char)('A' + letters.Count))));
+            if (letters.Count > 0) Out.WriteLine(indent + string.Join("  ", letters.Select(l => $"{l.Value}=#{Byte(l.Key.r)}{Byte(l.Key.g)}{Byte(l.Key.b)}")));
         }
 
         private static string Colour(Color c) => c == Color.white ? "" : $" #{Byte(c.r)}{Byte(c.g)}{Byte(c.b)}{(c.a < 1 ? Byte(c.a) : "")}";

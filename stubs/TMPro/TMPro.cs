@@ -7,6 +7,7 @@ namespace TMPro
     public class TMP_Text : Graphic
     {
         public string text = "";
+        public void SetText(string sourceText) => text = sourceText;
     }
 
     public class TextMeshProUGUI : TMP_Text { }

@@ -55,9 +55,13 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour b in behaviours.ToList().Where(b => !b.destroyed && b.started && b.isActiveAndEnabled))
                 Send(b, "Update");
-            foreach (Object o in toDestroy.ToList())
-                if (o) DestroyNow(o);
-            toDestroy.Clear();
+            while (toDestroy.Count > 0)
+            {
+                List<Object> destroying = toDestroy.ToList();
+                toDestroy.Clear();
+                foreach (Object o in destroying)
+                    if (o) DestroyNow(o);
+            }
             Input.EndFrame();
         }
 

@@ -125,7 +125,11 @@ namespace UnityEngine
         internal void Detach() => parent?.children.Remove(this);
     }
 
-    public class RectTransform : Transform { }
+    public class RectTransform : Transform
+    {
+        public Vector2 anchoredPosition;
+        public Vector2 sizeDelta;
+    }
 
     public class Behaviour : Component
     {

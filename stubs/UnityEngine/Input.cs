@@ -11,6 +11,8 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => held[button];
         public static bool GetMouseButtonDown(int button) => down[button];
         public static bool GetMouseButtonUp(int button) => up[button];
+        /// <summary>"Mouse ScrollWheel" is the wheel's delta times 0.1, as in Unity's default input settings.</summary>
+        public static float GetAxis(string axisName) => axisName == "Mouse ScrollWheel" ? mouseScrollDelta.y * 0.1f : 0;
 
         public static void SetMouseButton(int button, bool pressed)
         {

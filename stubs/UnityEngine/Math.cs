@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine's vectors, Quaternion and Color: plain values with the members that
-// src/ calls.
+// Stand-in for UnityEngine's vectors, Quaternion, Color, Mathf and Random: plain values with the
+// members that src/ calls.
 using System;
 
 namespace UnityEngine
@@ -23,6 +23,9 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+        public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
+        public Vector3 normalized => magnitude > 1e-5f ? this * (1 / magnitude) : zero;
+        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Math.Clamp(t, 0, 1);
         public static bool operator ==(Vector3 a, Vector3 b) => a.x == b.x && a.y == b.y && a.z == b.z;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
         public override bool Equals(object o) => o is Vector3 v && v == this;
@@ -46,6 +49,7 @@ namespace UnityEngine
         public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
         public static Color blue => new Color(0, 0, 1);
+        public static Color cyan => new Color(0, 1, 1);
         public static Color yellow => new Color(1, 0.92f, 0.016f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f);
         public static Color clear => new Color(0, 0, 0, 0);
@@ -54,5 +58,29 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Color c && c == this;
         public override int GetHashCode() => HashCode.Combine(r, g, b, a);
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
+    }
+
+    public struct Vector2Int
+    {
+        public int x, y;
+        public Vector2Int(int x, int y) { this.x = x; this.y = y; }
+        public static bool operator ==(Vector2Int a, Vector2Int b) => a.x == b.x && a.y == b.y;
+        public static bool operator !=(Vector2Int a, Vector2Int b) => !(a == b);
+        public override bool Equals(object o) => o is Vector2Int v && v == this;
+        public override int GetHashCode() => HashCode.Combine(x, y);
+        public override string ToString() => $"({x}, {y})";
+    }
+
+    public static class Mathf
+    {
+        public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
+        public static float Lerp(float a, float b, float t) => a + (b - a) * Math.Clamp(t, 0, 1);
+    }
+
+    public static class Random
+    {
+        private static readonly System.Random random = new System.Random();
+        /// <summary>An int from min (inclusive) to max (exclusive).</summary>
+        public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
     }
 }

@@ -158,6 +158,10 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) { }
     }
 
+    public interface IEventSystemHandler
+    {
+    }
+
     public interface IPointerEnterHandler
     {
         void OnPointerEnter(PointerEventData eventData);

@@ -24,7 +24,7 @@ namespace IXRANEX
         /// </summary>
         public class VMGenericFactory : PlaceholderFactory<Type, bool, Type, object, VMSerializableScriptableObject>
         {
-            public T Create<T>(VMScriptableObject parent, string name = null) where T : VMSerializableScriptableObject
+            public T Create<T>(VMScriptableObject parent = null, string name = null) where T : VMSerializableScriptableObject
             {
                 var created = (T)this.Create(typeof(T), parent != null, parent?.GetType(), parent);
                 if (name != null)

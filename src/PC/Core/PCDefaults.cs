@@ -13,5 +13,17 @@ namespace PC
         /// </summary>
         [field: SerializeField]
         public float BaseTickFrequency { get; private set; } = 0.1f;
+
+        /// <summary>
+        /// Ticks that one logistic tick lasts.
+        /// </summary>
+        [field: SerializeField]
+        public int BaseTicksPerLogisticTick { get; private set; } = 5;
+
+        /// <summary>
+        /// Path cost that a logistic carrier covers in one logistic tick.
+        /// </summary>
+        [field: SerializeField]
+        public int LogisticPointsPerLogisticTick { get; private set; } = 1;
     }
 }

@@ -1,6 +1,5 @@
 using Sirenix.OdinInspector;
 using UnityEngine;
-using IXRANEX.Extensions;
 using IXRANEX.Pathfinding;
 
 namespace PC.PathFindingGym

@@ -42,6 +42,8 @@ namespace PC.PathFindingGym
             Container
                 .BindFactory<PCResourceSet, PCResourceSet.Factory>()
                 .FromNew();
+            this.QueueInstance<PCDefaults>(Defaults);
+            this.QueueInstance<PCTimeManager, ITimeManager>(TimeManager);
         }
     }
 }

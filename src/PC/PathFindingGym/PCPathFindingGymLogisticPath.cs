@@ -128,7 +128,7 @@ namespace PC.PathFindingGym
         }
         public void UnnotifyOnRecalculating(Action<PCPathFindingGymLogisticPath> onPathRecalculating) { OnRecalculatingEvent -= onPathRecalculating; }
 
-        public void Release(Action<PCPathFindingGymLogisticPath> onPathRecalculating)
+        public void Release(Action<PCPathFindingGymLogisticPath> onPathRecalculating = null)
         {
             _IsCalculated = false;
             // Release drops every recalculation listener, not only the one passed in.
