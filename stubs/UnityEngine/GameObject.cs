@@ -35,7 +35,7 @@ namespace UnityEngine
             if (component is RectTransform rect)
             {
                 rect.gameObject = this;
-                rect.localScale = transform.localScale;
+                transform.MoveTo(rect);
                 components[0] = rect;
                 return rect;
             }
@@ -123,6 +123,15 @@ namespace UnityEngine
         public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         internal void Detach() => parent?.children.Remove(this);
+
+        /// <summary>Hands place, parent and children on to the RectTransform that replaces this one.</summary>
+        internal void MoveTo(Transform other)
+        {
+            (other.localPosition, other.localScale, other.rotation, other.parent) = (localPosition, localScale, rotation, parent);
+            if (parent != null) parent.children[parent.children.IndexOf(this)] = other;
+            foreach (Transform child in children) child.parent = other;
+            other.children.AddRange(children);
+        }
     }
 
     public class RectTransform : Transform
