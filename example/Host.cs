@@ -27,6 +27,7 @@ namespace Example
         {
             ["UIIcons"] = (host, mode) => UIIconsScene.Build(host),
             ["CitizenNeedsGym"] = (host, mode) => CitizenNeedsGymScene.Build(host),
+            ["EventsDebugUI"] = (host, mode) => EventsDebugUIScene.Build(host, mode),
         };
 
         public TextWriter Out { get; }

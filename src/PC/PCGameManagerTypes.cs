@@ -6,8 +6,6 @@ namespace PC
 	public class PCDailyLogsManager { }
 
 	public class PCElectricityGridsManager { }
-
-	public class PCDataDefaultsTuple { }
 }
 
 namespace PC.GameEvents

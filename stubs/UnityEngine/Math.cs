@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's vectors, Quaternion and Color: plain values with the members that
+// Stand-in for UnityEngine's vectors, Quaternion, Color and Random: plain values with the members that
 // src/ calls.
 using System;
 
@@ -12,6 +12,12 @@ namespace UnityEngine
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public override string ToString() => $"({x:F2}, {y:F2})";
+    }
+
+    public struct Vector2Int
+    {
+        public int x, y;
+        public override string ToString() => $"({x}, {y})";
     }
 
     public struct Vector3
@@ -54,5 +60,11 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Color c && c == this;
         public override int GetHashCode() => HashCode.Combine(r, g, b, a);
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
+    }
+
+    public static class Random
+    {
+        private static readonly System.Random random = new System.Random();
+        public static int Range(int minInclusive, int maxExclusive) => random.Next(minInclusive, maxExclusive);
     }
 }

@@ -213,6 +213,13 @@ namespace Zenject
             return this;
         }
 
+        /// <summary>The first such component among the loaded scenes' objects.</summary>
+        public ConcreteBinder<T> FromComponentInHierarchy()
+        {
+            Binding.Provider = _ => Engine.AllObjects.SelectMany(g => g.GetComponents<T>()).FirstOrDefault();
+            return this;
+        }
+
         public ConcreteBinder<T> FromNew()
         {
             Binding.Provider = _ => container.Instantiate(typeof(T));
@@ -374,16 +381,23 @@ namespace Zenject
     }
 
     /// <summary>Runs the scene's installers in its Awake (it is the scene's first object), then injects
-    /// every component of the scene before they get their own Awake.</summary>
+    /// every component of the scene before they get their own Awake. Its container's parent is that of
+    /// a loaded scene's context whose ContractNames hold one of its ParentContractNames.</summary>
     public class SceneContext : MonoBehaviour
     {
+        private static readonly List<SceneContext> Loaded = new List<SceneContext>();
         public List<ScriptableObjectInstaller> ScriptableObjectInstallers = new List<ScriptableObjectInstaller>();
         public List<MonoInstaller> Installers = new List<MonoInstaller>();
+        public List<string> ContractNames = new List<string>();
+        public List<string> ParentContractNames = new List<string>();
         public DiContainer Container { get; private set; }
+
+        private void OnDestroy() => Loaded.Remove(this);
 
         private void Awake()
         {
-            Container = new DiContainer();
+            Container = new DiContainer(Loaded.LastOrDefault(c => c.ContractNames.Intersect(ParentContractNames).Any())?.Container);
+            Loaded.Add(this);
             foreach (object installer in ScriptableObjectInstallers.Cast<object>().Concat(Installers))
             {
                 Container.Inject(installer);

@@ -1,18 +1,39 @@
 namespace PC
 {
+	using System;
+	using System.Collections.Generic;
+	using UnityEngine;
 	using Zenject;
 
 	/// <summary>
-	/// The buildings' manager; this slice places no buildings yet, so there is nothing to set up.
+	/// The buildings' manager: places the derelicts of its data.
 	/// </summary>
 	public class PCBuildingManager : PCManagerWithState<PCBuildingManagerState>
 	{
+		[SerializeField] private List<PCDerelictInstance> Derelicts = new List<PCDerelictInstance>();
+
 		public void Initialize()
 		{
+			this.State.Derelicts.AddRange(this.Derelicts);
 		}
 	}
 
-	public class PCBuildingManagerState : VMSerializableScriptableObject { }
+	public class PCBuildingManagerState : VMSerializableScriptableObject
+	{
+		public List<PCDerelictInstance> Derelicts = new List<PCDerelictInstance>();
+
+		public List<PCDerelictInstance> GetAllDerelictsWithEvent(string eventId) => this.Derelicts.FindAll(d => d.EventId == eventId);
+	}
+
+	/// <summary>
+	/// A ruin on the map that holds an event.
+	/// </summary>
+	[Serializable]
+	public class PCDerelictInstance
+	{
+		public string EventId;
+		[field: SerializeField] public PCStructureInstance ProvideStructureInstance { get; private set; }
+	}
 
 	public class PCBuilding : VMScriptableObject
 	{
@@ -41,7 +62,15 @@ namespace PC
 
 	public class PCBuildingInstance { }
 
-	public class PCStructureInstance { }
+	/// <summary>
+	/// What stands on a tile of the map.
+	/// </summary>
+	[Serializable]
+	public class PCStructureInstance
+	{
+		public string Name;
+		public Vector2Int Tile;
+	}
 
 	public class PCStructureContentUsageSlots { }
 }

@@ -13,6 +13,8 @@ namespace PC.Citizens
 		[field: SerializeField] public PCCitizenTribe Tribe { get; private set; }
 		[field: SerializeField] public PCCitizenNeedManager NeedManager { get; private set; }
 
+		public string GetId() => this.name;
+
 		public void Initialize(PCCitizenTribe tribe)
 		{
 			this.Tribe = tribe;
@@ -29,6 +31,7 @@ namespace PC.Citizens
 		[SerializeField] private PCDataCitizenTribeTuple Data;
 		[field: SerializeField] public List<PCCitizen> Citizens { get; private set; } = new List<PCCitizen>();
 		[field: SerializeField] public CitizensManager TribeCitizensManager { get; private set; }
+		[field: SerializeField] public PCCitizen TribeLeader { get; private set; }
 
 		public void Initialize(PCDataCitizenTribeTuple data)
 		{
@@ -52,25 +55,34 @@ namespace PC.Citizens
 		public class CitizensManager
 		{
 			[SerializeField] private PCCitizenTribe Tribe;
+			[SerializeField] private int CitizensAdded;
 
 			public CitizensManager(PCCitizenTribe tribe)
 			{
 				this.Tribe = tribe;
 			}
 
+			/// <summary>
+			/// Adds citizens named by the tribe and their number; the first one is the leader while
+			/// the tribe has none.
+			/// </summary>
 			public void AddCitizens(int count)
 			{
 				for (int i = 0; i < count; i++)
 				{
-					var citizen = this.Tribe.GenericFactory.Create<PCCitizen>(this.Tribe);
+					var citizen = this.Tribe.GenericFactory.Create<PCCitizen>(this.Tribe, $"{this.Tribe.name}_{++this.CitizensAdded}");
 					citizen.Initialize(this.Tribe);
 					this.Tribe.Citizens.Add(citizen);
+					if (!this.Tribe.TribeLeader)
+						this.Tribe.TribeLeader = citizen;
 				}
 			}
 
 			public void KillCitizen(PCCitizen citizen)
 			{
 				this.Tribe.Citizens.Remove(citizen);
+				if (citizen == this.Tribe.TribeLeader)
+					this.Tribe.TribeLeader = this.Tribe.Citizens.Count > 0 ? this.Tribe.Citizens[0] : null;
 				citizen.NeedManager.Dispose();
 				UnityEngine.Object.Destroy(citizen);
 			}

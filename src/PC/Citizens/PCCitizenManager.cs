@@ -43,6 +43,8 @@ namespace PC.Citizens
 	public class PCCitizenManagerState : VMSerializableScriptableObject
 	{
 		public List<PCCitizenTribe> Tribes = new List<PCCitizenTribe>();
+
+		public List<PCCitizenTribe> GetActiveTribes() => this.Tribes.FindAll(tribe => tribe.Citizens.Count > 0);
 	}
 
 	public class PCCitizenScheduleManager : VMScriptableObject { }

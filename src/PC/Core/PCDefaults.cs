@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 namespace PC
@@ -13,5 +14,27 @@ namespace PC
         /// </summary>
         [field: SerializeField]
         public float BaseTickFrequency { get; private set; } = 0.1f;
+
+        [field: SerializeField]
+        public PCDataDefaultsTuple Data { get; private set; } = new PCDataDefaultsTuple();
+
+        /// <summary>
+        /// The tick of the first regular quest check.
+        /// </summary>
+        public int FirstQuestHardCheckTicks() => (int)Math.Round(this.Data.FirstQuestHardCheckTime / this.BaseTickFrequency);
+    }
+
+    /// <summary>
+    /// The quest checks' times: the first regular check's in seconds, the others in ticks.
+    /// </summary>
+    [Serializable]
+    public class PCDataDefaultsTuple
+    {
+        public float FirstQuestHardCheckTime;
+        public int StandardQuestCheckTime;
+        public int FirstLeaderLawsQuestCheckTime;
+        public int StandardLeaderLawsQuestCheckTime;
+        public int FirstLeaderNeedsQuestCheckTime;
+        public int StandardLeaderNeedsQuestCheckTime;
     }
 }

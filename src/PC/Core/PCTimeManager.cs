@@ -31,6 +31,11 @@ namespace PC
         private float TimeToNextTick;
 
         public int CurrentTick { get; private set; }
+
+        /// <summary>
+        /// The ticks of this game; no save is loaded here, so they are all the ticks.
+        /// </summary>
+        public int GameCurrentTick => this.CurrentTick;
         public float TickDeltaTime { get; private set; }
 
         public void RegisterClient(ITimeClient client, int frequency)

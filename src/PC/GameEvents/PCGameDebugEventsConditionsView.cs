@@ -1,6 +1,5 @@
 using PC.Citizens;
 using PC.Conditions;
-using PC.Core;
 using PC.Quests;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,0 +1,59 @@
+namespace PC
+{
+	using PC.Citizens;
+	using PC.Citizens.Needs;
+	using PC.GameEvents;
+	using PC.Quests;
+	using UnityEngine;
+	using Zenject;
+
+	/// <summary>
+	/// The running game's root: starts its managers when the main scene is initialized; then the game
+	/// runs on the time manager's ticks.
+	/// </summary>
+	[CreateAssetMenu(fileName = "PCGameManager", menuName = "PC/Game/Manager")]
+	public class PCGameManager : VMRoot, IGameManager
+	{
+		[Inject] private PCCitizenManager CitizenManager;
+		[Inject] private PCCitizenNeedsDataManager NeedsDataManager;
+		[Inject] private PCBuildingManager BuildingManager;
+		[Inject] private PCGameEventsManager EventsManager;
+		[Inject] private PCQuestManager QuestManager;
+		[Inject] private PCCitizenLeadersCommentsManager LeadersCommentsManager;
+
+		[SerializeField] private int StartingCitizens;
+
+		/// <summary>
+		/// All managers are pre-initialized and parented before any of them is initialized; the needs
+		/// data before the citizens, who live in the default tribe.
+		/// </summary>
+		public void OnMainSceneInitialized()
+		{
+			this.PreInitializeManager(this.CitizenManager);
+			this.PreInitializeManager(this.NeedsDataManager);
+			this.PreInitializeManager(this.BuildingManager);
+			this.PreInitializeManager(this.EventsManager);
+			this.PreInitializeManager(this.QuestManager);
+			this.PreInitializeManager(this.LeadersCommentsManager);
+
+			this.BuildingManager.Initialize();
+			this.NeedsDataManager.Initialize(this);
+			this.CitizenManager.Initialize();
+			this.CitizenManager.GetDefaultTribe().TribeCitizensManager.AddCitizens(this.StartingCitizens);
+			this.EventsManager.Initialize();
+			this.QuestManager.Initialize();
+			this.LeadersCommentsManager.Initialize();
+		}
+
+		public void OnMainSceneDestroyed()
+		{
+		}
+
+		private void PreInitializeManager<TState>(PCManagerWithState<TState> manager)
+			where TState : VMSerializableScriptableObject
+		{
+			manager.PreInitialize();
+			manager.SetParent(this);
+		}
+	}
+}
