@@ -30,6 +30,7 @@ namespace Example
             ["SaveLoadGym"] = (host, mode) => SaveLoadGymScene.Build(host),
             ["CitizenNeedsGym"] = (host, mode) => CitizenNeedsGymScene.Build(host),
             ["PathFindingGym"] = (host, mode) => PathFindingGymScene.Build(host),
+            ["EventsDebugUI"] = (host, mode) => EventsDebugUIScene.Build(host, mode),
         };
 
         public TextWriter Out { get; }
