@@ -34,6 +34,11 @@ namespace Example
                 {
                     Debug.LogError(e.Message);
                 }
+                catch (Exception e)
+                {
+                    // An exception in the scene's code is logged and the game goes on, as in Unity.
+                    Debug.LogException(e);
+                }
             }
             return 0;
         }

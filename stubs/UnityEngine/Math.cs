@@ -14,12 +14,6 @@ namespace UnityEngine
         public override string ToString() => $"({x:F2}, {y:F2})";
     }
 
-    public struct Vector2Int
-    {
-        public int x, y;
-        public override string ToString() => $"({x}, {y})";
-    }
-
     public struct Vector3
     {
         public float x, y, z;
