@@ -31,6 +31,7 @@ namespace Example
             ["CitizenNeedsGym"] = (host, mode) => CitizenNeedsGymScene.Build(host),
             ["PathFindingGym"] = (host, mode) => PathFindingGymScene.Build(host),
             ["EventsDebugUI"] = (host, mode) => EventsDebugUIScene.Build(host, mode),
+            ["LogisticRequestsUI"] = (host, mode) => LogisticRequestsUIScene.Build(host, mode),
         };
 
         public TextWriter Out { get; }

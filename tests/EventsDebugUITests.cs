@@ -81,7 +81,7 @@ namespace Tests
             Open("CurrentQuest");
             Assert.Equal(new[] { "[Active] q_walls : Raise the walls" }, Options);
             Assert.Contains("Quest SUCCESS dependencies: built AND logged = FALSE", Output);
-            Assert.Contains("many <color=#FF0000>False</color>:[Citizens] 1 citizens >= 2", Output);
+            Assert.Contains("many <color=#FF0000>False</color>:[Citizens] 4 citizens >= 5", Output);
             // the OverridenAuto condition's button is hidden
             Assert.Equal(2, run.Run("show").Split("ConditionButton(Clone)").Length - 1);
             Click("Conditions/ConditionButton(Clone)");

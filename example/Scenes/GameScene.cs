@@ -1,5 +1,6 @@
 // The host's part: the running game's scene, which the panels' scenes are loaded over.
 using PC;
+using PC.Logistics;
 using PC.TerrainGrid;
 using UnityEngine;
 using Zenject;
@@ -19,7 +20,7 @@ namespace Example
             context.ScriptableObjectInstallers.Add(host.Assets.Load<PCGameInstaller>("PCGameInstaller"));
             context.ContractNames.Add(Contract);
             Example.Build.Add<PCGameController>("GameController");
-            Example.Build.Add<PCTerrainGridController>("TerrainGrid");
+            Example.Build.Add<PCTerrainGridController>("TerrainGrid").gameObject.AddComponent<PCPathFinding>();
             Engine.StartScene(scene);
             Engine.RunFrame();
         }

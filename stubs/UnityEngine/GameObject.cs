@@ -138,6 +138,7 @@ namespace UnityEngine
     {
         public Vector2 anchoredPosition;
         public Vector2 sizeDelta;
+        public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
     }
 
     public class Behaviour : Component

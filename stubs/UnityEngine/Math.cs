@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's vectors, Quaternion, Color, Mathf and Random: plain values with the
+// Stand-in for UnityEngine's vectors, Rect, Quaternion, Color, Mathf and Random: plain values with the
 // members that src/ calls.
 using System;
 
@@ -33,6 +33,12 @@ namespace UnityEngine
         public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
+    public struct Rect
+    {
+        public float x, y, width, height;
+        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+    }
+
     public struct Quaternion
     {
         public float x, y, z, w;
@@ -51,6 +57,7 @@ namespace UnityEngine
         public static Color blue => new Color(0, 0, 1);
         public static Color cyan => new Color(0, 1, 1);
         public static Color yellow => new Color(1, 0.92f, 0.016f);
+        public static Color magenta => new Color(1, 0, 1);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f);
         public static Color clear => new Color(0, 0, 0, 0);
         public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;

@@ -29,3 +29,17 @@ namespace VM
         }
     }
 }
+
+namespace VM.ExtensionMethods
+{
+    public static class VMGameObjectExtensionMethods
+    {
+        /// <summary>
+        /// Moves the object under the parent, keeping its local place, as UI rows are moved.
+        /// </summary>
+        public static void SetParent(this GameObject gameObject, Transform parent)
+        {
+            gameObject.transform.SetParent(parent, false);
+        }
+    }
+}

@@ -40,7 +40,13 @@ namespace PC
 
 namespace PC.Logistics
 {
-    public class PCResourceAsset : PCAsset<PCDataNamedTuple> { }
+    public class PCResourceAsset : PCAsset<PCDataNamedTuple>
+    {
+        /// <summary>
+        /// The icon as a sprite tag of rich text.
+        /// </summary>
+        public string TextIcon => $"<sprite name=\"{this.Icon.name}\">";
+    }
 
     [CreateAssetMenu(fileName = "PCResourceAssetSet", menuName = "PC/Assets/Resources")]
     public class PCResourceAssetSet : PCAssetSet<PCResourceAsset> { }
@@ -49,6 +55,8 @@ namespace PC.Logistics
 namespace PC.Citizens.Needs
 {
     public class PCCitizenStatusAsset : PCAsset<PCDataNamedTuple> { }
+
+    public class PCCitizenActivityAsset : PCAsset<PCDataCitizenActivitiesTuple> { }
 
     [CreateAssetMenu(fileName = "PCCitizenStatusAssetSet", menuName = "PC/Assets/CitizenStatuses")]
     public class PCCitizenStatusAssetSet : PCAssetSet<PCCitizenStatusAsset> { }

@@ -5,6 +5,7 @@ namespace PC
 	using PC.Citizens.Needs;
 	using PC.Conditions;
 	using PC.GameEvents;
+	using PC.Logistics;
 	using PC.PCInput;
 	using PC.Quests;
 	using PC.TerrainGrid;
@@ -29,6 +30,14 @@ namespace PC
 		[SerializeField] private PCGameEventsManager EventsManager;
 		[SerializeField] private PCQuestManager QuestManager;
 		[SerializeField] private PCCitizenLeadersCommentsManager LeadersCommentsManager;
+		[SerializeField] private PCTerrainGridManager TerrainGridManager;
+		[SerializeField] private PCResourceManager ResourceManager;
+		[SerializeField] private PCResourceRequestsManager ResourceRequestsManager;
+		[SerializeField] private PCConstructionsRequestsManager ConstructionsRequestsManager;
+		[SerializeField] private PCScavengeRequestsManager ScavengeRequestsManager;
+		[SerializeField] private PCExploreRequestsManager ExploreRequestsManager;
+		[SerializeField] private PCEventRequestsManager EventRequestsManager;
+		[SerializeField] private PCExecutorsManager ExecutorsManager;
 
 		public override void InstallBindings()
 		{
@@ -44,6 +53,14 @@ namespace PC
 			this.QueueInstance<PCGameEventsManager>(this.EventsManager);
 			this.QueueInstance<PCQuestManager>(this.QuestManager);
 			this.QueueInstance<PCCitizenLeadersCommentsManager>(this.LeadersCommentsManager);
+			this.QueueInstance<PCTerrainGridManager>(this.TerrainGridManager);
+			this.QueueInstance<PCResourceManager>(this.ResourceManager);
+			this.QueueInstance<PCResourceRequestsManager, IResourceRequestManager>(this.ResourceRequestsManager);
+			this.QueueInstance<PCConstructionsRequestsManager>(this.ConstructionsRequestsManager);
+			this.QueueInstance<PCScavengeRequestsManager>(this.ScavengeRequestsManager);
+			this.QueueInstance<PCExploreRequestsManager>(this.ExploreRequestsManager);
+			this.QueueInstance<PCEventRequestsManager>(this.EventRequestsManager);
+			this.QueueInstance<PCExecutorsManager>(this.ExecutorsManager);
 			foreach (var condition in this.Conditions)
 				this.Container.QueueForInject(condition);
 
@@ -54,12 +71,13 @@ namespace PC
 
 			// Citizens: each citizen's needs choose with a command of their own.
 			this.Container.Bind<PCCitizenNeedsChooseActivityCommand>()
-				.To<PCCitizenNeedsGymChooseActivityCommand>()
-				.FromMethod(this.CreateScriptableObject<PCCitizenNeedsGymChooseActivityCommand>)
+				.To<PCCitizenNeedsGameChooseActivityCommand>()
+				.FromMethod(this.CreateScriptableObject<PCCitizenNeedsGameChooseActivityCommand>)
 				.AsTransient();
 
-			// The terrain grid of the game's scene
+			// The terrain grid of the game's scene and its path finding
 			this.Container.Bind<PCTerrainGridController>().FromComponentInHierarchy().AsSingle();
+			this.Container.Bind<PCPathFinding>().FromComponentInHierarchy().AsSingle();
 
 			this.VMSetRoot?.Invoke(this.GameManager);
 		}

@@ -3,7 +3,9 @@ namespace PC
 	using PC.Citizens;
 	using PC.Citizens.Needs;
 	using PC.GameEvents;
+	using PC.Logistics;
 	using PC.Quests;
+	using PC.TerrainGrid;
 	using UnityEngine;
 	using Zenject;
 
@@ -20,12 +22,21 @@ namespace PC
 		[Inject] private PCGameEventsManager EventsManager;
 		[Inject] private PCQuestManager QuestManager;
 		[Inject] private PCCitizenLeadersCommentsManager LeadersCommentsManager;
+		[Inject] private PCTerrainGridManager TerrainGridManager;
+		[Inject] private PCResourceManager ResourceManager;
+		[Inject] private PCResourceRequestsManager ResourceRequestsManager;
+		[Inject] private PCConstructionsRequestsManager ConstructionsRequestsManager;
+		[Inject] private PCScavengeRequestsManager ScavengeRequestsManager;
+		[Inject] private PCExploreRequestsManager ExploreRequestsManager;
+		[Inject] private PCEventRequestsManager EventRequestsManager;
+		[Inject] private PCExecutorsManager ExecutorsManager;
 
 		[SerializeField] private int StartingCitizens;
 
 		/// <summary>
-		/// All managers are pre-initialized and parented before any of them is initialized; the needs
-		/// data before the citizens, who live in the default tribe.
+		/// All managers are pre-initialized and parented before any of them is initialized; the map
+		/// first, the needs data before the citizens, who live in the default tribe, and the requests
+		/// before the executors, who are citizens.
 		/// </summary>
 		public void OnMainSceneInitialized()
 		{
@@ -35,11 +46,20 @@ namespace PC
 			this.PreInitializeManager(this.EventsManager);
 			this.PreInitializeManager(this.QuestManager);
 			this.PreInitializeManager(this.LeadersCommentsManager);
+			this.PreInitializeManager(this.ResourceManager);
 
+			this.TerrainGridManager.Initialize();
 			this.BuildingManager.Initialize();
 			this.NeedsDataManager.Initialize(this);
+			this.ResourceManager.Initialize();
 			this.CitizenManager.Initialize();
 			this.CitizenManager.GetDefaultTribe().TribeCitizensManager.AddCitizens(this.StartingCitizens);
+			this.ResourceRequestsManager.Initialize();
+			this.ConstructionsRequestsManager.Initialize();
+			this.ScavengeRequestsManager.Initialize();
+			this.ExploreRequestsManager.Initialize();
+			this.EventRequestsManager.Initialize();
+			this.ExecutorsManager.Initialize();
 			this.EventsManager.Initialize();
 			this.QuestManager.Initialize();
 			this.LeadersCommentsManager.Initialize();

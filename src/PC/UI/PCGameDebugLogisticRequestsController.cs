@@ -1,6 +1,5 @@
 using PC.Logistics;
 using PC.Citizens;
-using PC.Trading;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +10,6 @@ using Zenject;
 using PC.TerrainGrid;
 using VM.ExtensionMethods;
 using System.Linq.Expressions;
-using Sirenix.Serialization;
 using System;
 using UnityEngine.SceneManagement;
 using TMPro;

@@ -7,8 +7,8 @@ namespace PC.Citizens.Needs
 	using static PCDataNeedsWorkplaceSheetTuple;
 
 	/// <summary>
-	/// A citizen's needs. Whenever the citizen has no activity going on, its choose command picks
-	/// one, and the chosen activity is executed at once.
+	/// A citizen's needs. Whenever the citizen has no activity going on, or its activity is done and
+	/// not locked, its choose command picks one, and the chosen activity is executed at once.
 	/// </summary>
 	public class PCCitizenNeedManager : VMSerializableScriptableObject, ITimeClient
 	{
@@ -19,6 +19,9 @@ namespace PC.Citizens.Needs
 		[field: SerializeField] public PCCitizen Owner { get; private set; }
 		[field: SerializeField] public List<PCCitizenNeedInstance> Needs { get; private set; } = new List<PCCitizenNeedInstance>();
 		[field: SerializeField] public ICitizenNeedActivityExecuteCommand CurrentExecutionCommand { get; private set; }
+
+		public event Action EventNonSerializedActivityExecutionStatusChanged;
+		public event Action EventNonSerializedLockChanged;
 
 		public void Initialize(PCCitizen owner)
 		{
@@ -38,13 +41,28 @@ namespace PC.Citizens.Needs
 			return need != null;
 		}
 
+		public PCCitizenNeedInstance GetHealthNeed() => this.Needs.Find(n => n.Data.ID == "health");
+
+		/// <summary>
+		/// Locks or unlocks the current activity; a locked one is kept.
+		/// </summary>
+		public void SetLock(bool locked)
+		{
+			if (this.CurrentExecutionCommand == null)
+				return;
+			this.CurrentExecutionCommand.IsLocked = locked;
+			this.EventNonSerializedLockChanged?.Invoke();
+		}
+
+		public void OnActivityExecutionStatusChanged() => this.EventNonSerializedActivityExecutionStatusChanged?.Invoke();
+
 		public void OnTick(int tickFrequency) => this.ChooseActivityIfIdle();
 
 		public void Dispose() => this.TimeManager.UnregisterClient(this);
 
 		private void ChooseActivityIfIdle()
 		{
-			if (this.CurrentExecutionCommand == null || this.CurrentExecutionCommand.IsCompleted)
+			if (this.CurrentExecutionCommand == null || this.CurrentExecutionCommand.IsCompleted && !this.CurrentExecutionCommand.IsLocked)
 				this.ChooseActivityCommand.Run();
 		}
 
@@ -52,6 +70,7 @@ namespace PC.Citizens.Needs
 		{
 			this.CurrentExecutionCommand = command;
 			command.Execute(this.Owner);
+			this.OnActivityExecutionStatusChanged();
 		}
 	}
 
@@ -70,7 +89,13 @@ namespace PC.Citizens.Needs
 			this.Value = data.Value;
 		}
 
-		public void ChangeValue(float change) => this.Value += change;
+		public event Action EventNonSerializedOnNeedValueChanged;
+
+		public void ChangeValue(float change)
+		{
+			this.Value += change;
+			this.EventNonSerializedOnNeedValueChanged?.Invoke();
+		}
 
 		/// <summary>
 		/// Adds, paired with the given need, each activity threshold whose range (Item1 to Item2)
@@ -92,20 +117,24 @@ namespace PC.Citizens.Needs
 	[Serializable]
 	public class PCCitizenActivityInstance
 	{
-		[field: SerializeField] public PCDataCitizenActivitiesTuple Data { get; private set; }
+		[field: SerializeField] public PCCitizenActivityAsset Asset { get; private set; }
 		[field: SerializeField] public List<PCCitizenFulfillmentInstance> FulfillmentInstances { get; private set; }
 
-		public PCCitizenActivityInstance(PCDataCitizenActivitiesTuple data, List<PCCitizenFulfillmentInstance> fulfillmentInstances)
+		public PCCitizenActivityInstance(PCCitizenActivityAsset asset, List<PCCitizenFulfillmentInstance> fulfillmentInstances)
 		{
-			this.Data = data;
+			this.Asset = asset;
 			this.FulfillmentInstances = fulfillmentInstances;
 		}
 	}
 
+	/// <summary>
+	/// A fulfilment and the slots of the place where citizens carry it out.
+	/// </summary>
 	[Serializable]
 	public class PCCitizenFulfillmentInstance
 	{
 		[field: SerializeField] public PCDataActivitiesFulfillmentsTuple Data { get; private set; }
+		public PCStructureContentUsageSlots UsageSlots { get; } = new PCStructureContentUsageSlots();
 
 		public PCCitizenFulfillmentInstance(PCDataActivitiesFulfillmentsTuple data)
 		{

@@ -28,10 +28,14 @@ namespace PC.Citizens.Needs
 	}
 
 	/// <summary>
-	/// Carries out a chosen activity for a citizen.
+	/// Carries out a chosen activity for a citizen, at the slots of its place.
 	/// </summary>
 	public interface ICitizenNeedActivityExecuteCommand
 	{
+		PCCitizenActivityInstance ActivityInstance { get; }
+		PCCitizenFulfillmentInstance GetFulfillmentInstance { get; }
+		PCStructureContentUsageSlots RelatedUsageSlots { get; }
+		bool IsLocked { get; set; }
 		bool IsCompleted { get; }
 		void Execute(PCCitizen executor);
 	}

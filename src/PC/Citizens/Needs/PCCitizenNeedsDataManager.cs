@@ -14,7 +14,7 @@ namespace PC.Citizens.Needs
 	public class PCCitizenNeedsDataManager : PCManagerWithState<PCCitizenNeedsDataManagerState>
 	{
 		[field: SerializeField] public List<PCDataNeedsWorkplaceSheetTuple> Needs { get; private set; } = new List<PCDataNeedsWorkplaceSheetTuple>();
-		[SerializeField] private List<PCDataCitizenActivitiesTuple> Activities = new List<PCDataCitizenActivitiesTuple>();
+		[SerializeField] private List<PCCitizenActivityAsset> Activities = new List<PCCitizenActivityAsset>();
 		[SerializeField] private List<PCDataActivitiesFulfillmentsTuple> Fulfillments = new List<PCDataActivitiesFulfillmentsTuple>();
 
 		public void Initialize(VMRoot root)
@@ -24,8 +24,8 @@ namespace PC.Citizens.Needs
 
 			foreach (var activity in this.Activities)
 			{
-				var fulfillments = activity.Fulfillments.Select(id => this.State.ActivitiesFulfillmentsByID[id]).ToList();
-				this.State.ActivitiesByID.Add(activity.ID, new PCCitizenActivityInstance(activity, fulfillments));
+				var fulfillments = activity.Data.Fulfillments.Select(id => this.State.ActivitiesFulfillmentsByID[id]).ToList();
+				this.State.ActivitiesByID.Add(activity.Data.ID, new PCCitizenActivityInstance(activity, fulfillments));
 			}
 		}
 	}
@@ -61,11 +61,12 @@ namespace PC.Citizens.Needs
 	}
 
 	/// <summary>
-	/// A fulfilment: the change that it makes to each need, by need ID.
+	/// A fulfilment: the change that it makes to each need, by need ID, and the ticks that it lasts.
 	/// </summary>
 	[Serializable]
 	public class PCDataActivitiesFulfillmentsTuple : PCDataNamedTuple
 	{
+		public int Duration;
 		public List<VMTuple<string, float>> NeedsChange = new List<VMTuple<string, float>>();
 	}
 }
