@@ -34,9 +34,9 @@ namespace PC
 		[SerializeField] private int StartingCitizens;
 
 		/// <summary>
-		/// All managers are pre-initialized and parented before any of them is initialized; the map
-		/// first, the needs data before the citizens, who live in the default tribe, and the requests
-		/// before the executors, who are citizens.
+		/// The managers with a state are pre-initialized and parented before any manager is
+		/// initialized; the map first, the needs data before the citizens, who live in the default
+		/// tribe, and the requests before the executors, who are citizens.
 		/// </summary>
 		public void OnMainSceneInitialized()
 		{
