@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Input, fed by the host program: pointer position, mouse buttons and
-// the wheel; a press is "Down" for one frame.
+// Stand-in for UnityEngine.Input, fed by the host program (pointer position, mouse buttons and
+// the wheel; a press is "Down" for one frame), Sprite (a named placeholder) and Resources.
 namespace UnityEngine
 {
     public static class Input
