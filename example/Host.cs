@@ -27,8 +27,8 @@ namespace Example
         public static readonly Dictionary<string, Func<Host, string, Scene>> Scenes = new Dictionary<string, Func<Host, string, Scene>>
         {
             ["UIIcons"] = (host, mode) => UIIconsScene.Build(host),
-            ["SaveLoadGym"] = (host, mode) => SaveLoadGymScene.Build(host),
-            ["CitizenNeedsGym"] = (host, mode) => CitizenNeedsGymScene.Build(host),
+            ["SaveLoadGym"] = (host, mode) => Build.Gym<IXRANEX.Gyms.SaveLoad.VMSaveLoadGymInstaller>(host, "SaveLoadGym").gameObject.scene,
+            ["CitizenNeedsGym"] = (host, mode) => Build.Gym<PC.Citizens.Needs.PCCitizenNeedsGymInstaller>(host, "PCCitizenNeedsGym").gameObject.scene,
             ["PathFindingGym"] = (host, mode) => PathFindingGymScene.Build(host),
             ["EventsDebugUI"] = (host, mode) => EventsDebugUIScene.Build(host, mode),
             ["LogisticRequestsUI"] = (host, mode) => LogisticRequestsUIScene.Build(host, mode),

@@ -1,7 +1,6 @@
 // The host's part: scene PCTestEventsDebugUI, built as its scene file would build it, loaded over the
 // running game with the panel's Mode set first.
 using System;
-using System.Reflection;
 using PC.GameEvents;
 using UnityEngine;
 using UnityEngine.UI;
@@ -20,23 +19,23 @@ namespace Example
             GameObject panel = Example.Build.Object("EventsPanel", Example.Build.Object("Canvas"));
             var controller = panel.AddComponent<PCGameDebugEventsController>();
             var dropdown = Example.Build.Add<Dropdown>("Dropdown", panel).gameObject.AddComponent<PCGameDebugEventsSelectEventDropdown>();
-            Set(controller, "SelectEventDropdown", dropdown);
-            Set(controller, "ShowOnlyStartEventsToggle", Example.Build.Add<Toggle>("OnlyStartEvents", panel));
-            Set(controller, "FilterInputField", Example.Build.Add<InputField>("Filter", panel));
-            Set(controller, "PrevButton", Button("Prev", panel, controller.SelectPrevEvent));
-            Set(controller, "NextOrRefreshButton", Button("Next", panel, controller.SelectNextEvent));
-            Set(controller, "triggerEventButton", Button("Trigger", panel, controller.OnTriggerButtonTapped));
-            Set(controller, "TryFindButton", Button("TryFind", panel, controller.OnTryFindButtonTapped));
+            Example.Build.Set(controller, "SelectEventDropdown", dropdown);
+            Example.Build.Set(controller, "ShowOnlyStartEventsToggle", Example.Build.Add<Toggle>("OnlyStartEvents", panel));
+            Example.Build.Set(controller, "FilterInputField", Example.Build.Add<InputField>("Filter", panel));
+            Example.Build.Set(controller, "PrevButton", Button("Prev", panel, controller.SelectPrevEvent));
+            Example.Build.Set(controller, "NextOrRefreshButton", Button("Next", panel, controller.SelectNextEvent));
+            Example.Build.Set(controller, "triggerEventButton", Button("Trigger", panel, controller.OnTriggerButtonTapped));
+            Example.Build.Set(controller, "TryFindButton", Button("TryFind", panel, controller.OnTryFindButtonTapped));
             Button("Close", panel, controller.ClosePanel);
-            Set(controller, "ShowExtraInfoLabel", Example.Build.Add<Toggle>("ShowExtraInfo", panel));
-            Set(controller, "ExtraInfoLabel", Example.Build.Text("ExtraInfo", panel));
+            Example.Build.Set(controller, "ShowExtraInfoLabel", Example.Build.Add<Toggle>("ShowExtraInfo", panel));
+            Example.Build.Set(controller, "ExtraInfoLabel", Example.Build.Text("ExtraInfo", panel));
             var view = Example.Build.Add<PCGameDebugEventsConditionsView>("Conditions", panel);
-            Set(controller, "ConditionsView", view);
-            Set(view, "EventStateLabel", Example.Build.Text("State", view.gameObject));
-            Set(view, "ConditionsEventOutput", Example.Build.Text("Output", view.gameObject));
+            Example.Build.Set(controller, "ConditionsView", view);
+            Example.Build.Set(view, "EventStateLabel", Example.Build.Text("State", view.gameObject));
+            Example.Build.Set(view, "ConditionsEventOutput", Example.Build.Text("Output", view.gameObject));
             Button template = Button("ConditionButton", view.gameObject, null);
             template.gameObject.SetActive(false);
-            Set(view, "PrefabFullfillConditionButton", template);
+            Example.Build.Set(view, "PrefabFullfillConditionButton", template);
             return scene;
         }
 
@@ -48,8 +47,5 @@ namespace Example
             if (onClick != null) button.onClick.AddPersistentListener(onClick);
             return button;
         }
-
-        private static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }
