@@ -10,7 +10,6 @@ namespace UnityEngine
     public class Scene
     {
         public string name { get; }
-        public bool isLoaded { get; internal set; } = true;
         internal bool started;
         internal Scene(string name) => this.name = name;
         public GameObject[] GetRootGameObjects() =>
@@ -46,8 +45,6 @@ namespace UnityEngine
 
         public static void RunFrame()
         {
-            Time.frameCount++;
-            Time.time += Time.deltaTime;
             foreach (MonoBehaviour b in behaviours.ToList().Where(b => !b.destroyed && b.awoken && !b.started && b.isActiveAndEnabled))
             {
                 b.started = true;
@@ -159,7 +156,6 @@ namespace UnityEngine
         public static void UnloadScene(Scene scene)
         {
             foreach (GameObject root in scene.GetRootGameObjects()) DestroyNow(root);
-            scene.isLoaded = false;
             Scenes.Remove(scene);
         }
 
@@ -190,7 +186,6 @@ namespace UnityEngine.SceneManagement
 {
     public class AsyncOperation
     {
-        public bool isDone => true;
     }
 
     public static class SceneManager

@@ -110,8 +110,6 @@ namespace UnityEngine
             if (was != gameObject.activeInHierarchy) Engine.ActiveChanged(gameObject, gameObject.activeInHierarchy);
         }
 
-        public int GetSiblingIndex() => parent?.children.IndexOf(this) ?? 0;
-
         public void SetSiblingIndex(int index)
         {
             if (parent == null) return;

@@ -4,13 +4,12 @@ namespace UnityEngine
 {
     public static class Input
     {
-        private static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
+        private static readonly bool[] held = new bool[3], down = new bool[3];
         public static Vector3 mousePosition;
         public static Vector2 mouseScrollDelta;
 
         public static bool GetMouseButton(int button) => held[button];
         public static bool GetMouseButtonDown(int button) => down[button];
-        public static bool GetMouseButtonUp(int button) => up[button];
         /// <summary>"Mouse ScrollWheel" is the wheel's delta times 0.1, as in Unity's default input settings.</summary>
         public static float GetAxis(string axisName) => axisName == "Mouse ScrollWheel" ? mouseScrollDelta.y * 0.1f : 0;
 
@@ -18,12 +17,12 @@ namespace UnityEngine
         {
             if (held[button] == pressed) return;
             held[button] = pressed;
-            (pressed ? down : up)[button] = true;
+            if (pressed) down[button] = true;
         }
 
         internal static void EndFrame()
         {
-            for (int i = 0; i < 3; i++) down[i] = up[i] = false;
+            for (int i = 0; i < 3; i++) down[i] = false;
             mouseScrollDelta = Vector2.zero;
         }
     }

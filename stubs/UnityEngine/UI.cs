@@ -26,8 +26,6 @@ namespace UnityEngine.Events
                 ? Delegate.CreateDelegate(d.GetType(), m, d.Method) : d).ToList();
             return copy;
         }
-
-        public void RemoveAllListeners() => runtime.Clear();
     }
 
     public class UnityEvent : UnityEventBase
@@ -119,9 +117,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public void AddOptions(List<string> texts) => options.AddRange(texts.Select(t => new OptionData(t)));
-        public void ClearOptions() => options.Clear();
-        public void SetValueWithoutNotify(int input) => _value = input;
         public void RefreshShownValue() { }
     }
 
