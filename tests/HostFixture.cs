@@ -12,7 +12,7 @@ namespace Tests
         private readonly StringWriter output = new StringWriter();
         public Host Host { get; }
 
-        public SceneRun(string scene) => Host = new Host(scene, null, output);
+        public SceneRun(string scene, string dataFolder = null) => Host = new Host(scene, dataFolder, output);
 
         public string Run(params string[] commands)
         {

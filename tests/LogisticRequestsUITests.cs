@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using PC.Citizens;
 using PC.Logistics;
@@ -162,6 +163,14 @@ namespace Tests
             Assert.False(Citizen(3).HasStatus("Disease_2"));
             Assert.Equal("", Citizen(3).CitizenDiseaseManager.DiseaseSource);
             Assert.EndsWith("hospital slots:2     Medications:4", Info);
+
+            // a health need that starts above 50 makes every citizen sick from the start
+            string data = Directory.CreateTempSubdirectory().FullName, needs = "PCGameNeedsDataManager.json";
+            File.WriteAllText(Path.Combine(data, needs), File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", needs))
+                .Replace("\"health\", \"IsPositive\": false, \"Value\": 45", "\"health\", \"IsPositive\": false, \"Value\": 55"));
+            run = new SceneRun("LogisticRequestsUI:Diseases", data);
+            Assert.Contains("Hidden(4)", Info);
+            Assert.Equal(Enumerable.Repeat(Color.magenta, 4), Colors("Diseases", "Status"));
         }
     }
 }

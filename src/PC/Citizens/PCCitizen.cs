@@ -80,8 +80,10 @@ namespace PC.Citizens
 		{
 			this.Citizen = citizen;
 			var health = citizen.NeedManager.GetHealthNeed();
-			if (health != null)
-				health.EventNonSerializedOnNeedValueChanged += this.OnHealthChanged;
+			if (health == null)
+				return;
+			health.EventNonSerializedOnNeedValueChanged += this.OnHealthChanged;
+			this.OnHealthChanged();
 		}
 
 		private void OnHealthChanged()
