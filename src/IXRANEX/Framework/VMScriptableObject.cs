@@ -1,7 +1,4 @@
-using System;
 using Sirenix.OdinInspector;
-using UnityEngine;
-using Zenject;
 
 namespace IXRANEX
 {
@@ -9,49 +6,6 @@ namespace IXRANEX
     /// Base of the game's assets and runtime objects.
     /// </summary>
     public class VMScriptableObject : SerializedScriptableObject
-    {
-    }
-
-    /// <summary>
-    /// A runtime object that belongs to a parent in the tree under a VMRoot, and makes its children
-    /// through the injected generic factory.
-    /// </summary>
-    public class VMSerializableScriptableObject : VMScriptableObject
-    {
-        /// <summary>
-        /// Makes an object of the given type (the first argument), parented to the last argument when
-        /// the flag is set; the third argument is the parent's type.
-        /// </summary>
-        public class VMGenericFactory : PlaceholderFactory<Type, bool, Type, object, VMSerializableScriptableObject>
-        {
-            public T Create<T>(VMScriptableObject parent = null, string name = null) where T : VMSerializableScriptableObject
-            {
-                var created = (T)this.Create(typeof(T), parent != null, parent?.GetType(), parent);
-                if (name != null)
-                {
-                    created.name = name;
-                }
-
-                return created;
-            }
-        }
-
-        [Inject, NonSerialized]
-        protected VMGenericFactory GenericFactory;
-
-        [SerializeField]
-        private VMScriptableObject Parent;
-
-        public void SetParent(VMScriptableObject parent)
-        {
-            this.Parent = parent;
-        }
-    }
-
-    /// <summary>
-    /// The root of a scene's object tree, handed on by its installer through VMSetRoot.
-    /// </summary>
-    public class VMRoot : VMSerializableScriptableObject
     {
     }
 }

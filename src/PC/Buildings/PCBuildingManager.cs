@@ -20,13 +20,6 @@ namespace PC
 		}
 	}
 
-	public class PCBuildingManagerState : VMSerializableScriptableObject
-	{
-		public List<PCDerelictInstance> Derelicts = new List<PCDerelictInstance>();
-
-		public List<PCDerelictInstance> GetAllDerelictsWithEvent(string eventId) => this.Derelicts.FindAll(d => d.EventId == eventId);
-	}
-
 	/// <summary>
 	/// A ruin on the map that holds an event.
 	/// </summary>
@@ -35,13 +28,6 @@ namespace PC
 	{
 		public string EventId;
 		[field: SerializeField] public PCStructureInstance ProvideStructureInstance { get; private set; }
-	}
-
-	public class PCBuilding : VMScriptableObject
-	{
-		[field: SerializeField] public PCBuildingAsset Asset { get; private set; }
-
-		public class Factory : PlaceholderFactory<PCBuilding> { }
 	}
 
 	public class PCBuildingFunction
@@ -63,32 +49,6 @@ namespace PC
 	public class PCBuildingFunctionModuleCitizensHolder { }
 
 	public class PCBuildingFunctionResourceWarehouse { }
-
-	public class PCBuildingInstance : VMScriptableObject
-	{
-		[field: SerializeField] public PCBuilding Building { get; private set; }
-	}
-
-	public class PCBuildingAsset : PCAsset<PCDataBuildingsTuple> { }
-
-	/// <summary>
-	/// A building's data: the IDs of the resources that it provides.
-	/// </summary>
-	[Serializable]
-	public class PCDataBuildingsTuple : PCDataNamedTuple
-	{
-		public List<string> Resources = new List<string>();
-	}
-
-	/// <summary>
-	/// A structure being built.
-	/// </summary>
-	public class PCConstructionCommand : VMScriptableObject { }
-
-	/// <summary>
-	/// A structure being taken down.
-	/// </summary>
-	public class PCDeconstructionCommand : VMScriptableObject { }
 
 	/// <summary>
 	/// What stands on a tile of the map: a building, a construction or a deconstruction.

@@ -5,7 +5,6 @@ namespace PC.Conditions
 	using System.Data;
 	using System.Globalization;
 	using System.Linq;
-	using System.Text.RegularExpressions;
 	using PC.Citizens;
 	using UnityEngine;
 	using Zenject;
@@ -115,34 +114,5 @@ namespace PC.Conditions
 		public PCCondition.EConditionType ConditionType => this.Condition.ConditionType;
 
 		public string GetLog(IConditionContext context) => this.Condition.GetLog(this, context);
-	}
-
-	/// <summary>
-	/// An asset whose data goes with conditions.
-	/// </summary>
-	public class PCAssetWithConditions<TData> : PCAsset<TData>
-	{
-		[SerializeField] private List<PCConditionDescription> ConditionDescriptions = new List<PCConditionDescription>();
-
-		public IReadOnlyCollection<PCConditionDescription> ConditionDescriptionsReadOnly => this.ConditionDescriptions;
-	}
-
-	/// <summary>
-	/// Checks conditions and evaluates their dependencies: an expression over the conditions' ids
-	/// with AND, OR, NOT and parentheses.
-	/// </summary>
-	public class PCConditionManager : VMScriptableObject
-	{
-		public bool CheckConditions(IEnumerable<PCConditionDescription> descriptions, string dependencies, IConditionContext context) =>
-			this.CheckConditions(descriptions, dependencies, context, out _);
-
-		public bool CheckConditions(IEnumerable<PCConditionDescription> descriptions, string dependencies, IConditionContext context,
-			out IReadOnlyDictionary<string, object> results)
-		{
-			var values = descriptions.ToDictionary(description => description.Id, description => (object)description.Condition.TryToCheckCondition(description, context));
-			results = values;
-			string expression = Regex.Replace(dependencies, @"\w+", id => values.TryGetValue(id.Value, out var value) ? value.ToString() : id.Value);
-			return (bool)new DataTable().Compute(expression, null);
-		}
 	}
 }

@@ -1,6 +1,4 @@
 namespace PC
 {
 	public class PCFormulaManager : PCManagerWithState<PCFormulaState> { }
-
-	public class PCFormulaState : VMSerializableScriptableObject { }
 }

@@ -115,26 +115,6 @@ namespace PC.Logistics
 	}
 
 	/// <summary>
-	/// A citizen that carries requests from its base, up to its capacity of resources at a time.
-	/// </summary>
-	public class PCLogisticRequestExecutor : VMSerializableScriptableObject
-	{
-		[field: SerializeField] public PCCitizen Citizen { get; private set; }
-		[field: SerializeField] public PCTerrainGridTile ExecutorBase { get; private set; }
-		[field: SerializeField] public int Capacity { get; private set; }
-		[field: SerializeField] public PCLogisticRequestExecuteCommand RequestExecuteCommand { get; set; }
-
-		public void Initialize(PCCitizen citizen, PCTerrainGridTile executorBase, int capacity)
-		{
-			this.Citizen = citizen;
-			this.ExecutorBase = executorBase;
-			this.Capacity = capacity;
-		}
-
-		public bool IsExecutingRequest() => this.RequestExecuteCommand != null;
-	}
-
-	/// <summary>
 	/// An executor's carrying of a request: the cost of the path covered so far.
 	/// </summary>
 	[Serializable]

@@ -7,29 +7,6 @@ namespace PC.Logistics
 	using Zenject;
 
 	/// <summary>
-	/// The logistic point of a tile of the game's map.
-	/// </summary>
-	public class PCLogisticPoint : PCAbstractLogisticPoint<PCLogisticPoint, PCLogisticPath, PCPathFindingData, PCAStarNode>
-	{
-		[field: SerializeField] public PCTerrainGridTile Tile { get; private set; }
-
-		protected override bool CachePaths => true;
-
-		public void Initialize(PCTerrainGridTile tile, Vector2Int tilePosIndex)
-		{
-			this.Tile = tile;
-			this.Initialize(tilePosIndex);
-		}
-	}
-
-	/// <summary>
-	/// The logistic point of a tile that explore requests send executors to.
-	/// </summary>
-	public class PCLogisticExplorationPoint : PCLogisticPoint
-	{
-	}
-
-	/// <summary>
 	/// A path between two logistic points of the map, found by the scene's path finding.
 	/// </summary>
 	public class PCLogisticPath : VMSerializableScriptableObject, ILogisticPath<PCLogisticPoint, PCLogisticPath, PCPathFindingData, PCAStarNode>
@@ -62,10 +39,6 @@ namespace PC.Logistics
 			if (this.PathFindingData.PathState == EPathState.NotCalculated)
 				this.PathFinding.PreparePath(this.PathFindingData);
 		}
-	}
-
-	public class PCPathFindingData : PCAbstractPathFindingData<PCAStarNode, PCPathFindingData>
-	{
 	}
 
 	/// <summary>
@@ -127,31 +100,5 @@ namespace PC.Logistics
 			start.Tile.Weight >= 0 && goal.Tile.Weight >= 0;
 
 		protected override bool IsNeighborAvailableForNode(PCAStarNode node, PCAStarNode neighbor, PCPathFindingData outputData) => true;
-	}
-
-	/// <summary>
-	/// The game scene's path finding over the map's tiles.
-	/// </summary>
-	public class PCPathFinding : PathFinding<PCAStarNode, PCAStar, PCPathFindingData>
-	{
-		public void Initialize(PCTerrainGridTile[,] tiles)
-		{
-			this.AStar = new PCAStar(this.AStarThreads);
-			this.AStarTiles = new PCAStarNode[tiles.GetLength(0)][];
-			for (int x = 0; x < this.AStarTiles.Length; x++)
-			{
-				this.AStarTiles[x] = new PCAStarNode[tiles.GetLength(1)];
-				for (int y = 0; y < this.AStarTiles[x].Length; y++)
-				{
-					this.AStarTiles[x][y] = new PCAStarNode(this.AStar.ThreadsToUse, tiles[x, y], this.AStarTiles);
-				}
-			}
-		}
-
-		protected override void GetNodes(PCPathFindingData pathFindingData, out PCAStarNode start, out PCAStarNode goal)
-		{
-			start = this.AStarTiles[pathFindingData.Start.x][pathFindingData.Start.y];
-			goal = this.AStarTiles[pathFindingData.End.x][pathFindingData.End.y];
-		}
 	}
 }

@@ -21,11 +21,6 @@ namespace PC.Logistics
 		public PCResource GetResource(string id) => this.State.Resources.Find(resource => resource.Asset.Data.ID == id);
 	}
 
-	public class PCResourceManagerState : VMSerializableScriptableObject
-	{
-		public List<PCResource> Resources = new List<PCResource>();
-	}
-
 	/// <summary>
 	/// A resource of the game.
 	/// </summary>

@@ -59,78 +59,6 @@ namespace PC.Quests
 		}
 	}
 
-	public class PCQuestManagerState : VMSerializableScriptableObject
-	{
-		public List<PCQuest> Quests = new List<PCQuest>();
-		public List<PCQuestInstance> ActiveQuestInstances = new List<PCQuestInstance>();
-		public Dictionary<string, PCQuest> _QuestsById = new Dictionary<string, PCQuest>();
-	}
-
-	public class PCQuest : VMSerializableScriptableObject, IConditionContext
-	{
-		[Inject] private PCConditionManager ConditionManager;
-		[Inject] private PCQuestManager QuestManager;
-
-		[field: SerializeField] public PCQuestAsset Asset { get; set; }
-		[field: SerializeField] public PCQuestState State { get; set; }
-		[field: SerializeField] public Dictionary<string, object> ContextVariables { get; private set; } = new Dictionary<string, object>();
-
-		public bool IsPromiseQuest => this.Asset.Data.IsPromiseQuest;
-		public IReadOnlyCollection<PCConditionDescription> StartingConditions => this.Asset.StartingConditionDescriptions;
-
-		public string GetId() => this.Asset.Data.ID;
-
-		public string GetContextId() => this.GetId();
-
-		public bool CheckStartConditions(out IReadOnlyDictionary<string, object> results) =>
-			this.ConditionManager.CheckConditions(this.StartingConditions, this.Asset.Data.StartingDependencies, this, out results);
-
-		/// <summary>
-		/// Starts the waiting quest when its start conditions hold, or anyway when forced; returns
-		/// its instance, or null when it doesn't start.
-		/// </summary>
-		public PCQuestInstance StartQuest(bool force)
-		{
-			if (this.State != PCQuestState.Waiting || (!force && !this.CheckStartConditions(out _)))
-				return null;
-
-			var questInstance = this.GenericFactory.Create<PCQuestInstance>(this, this.GetId());
-			questInstance.Quest = this;
-			foreach (var description in this.Asset.SuccessConditionDescriptions)
-				questInstance.SuccessConditions.Add(new PCQuestConditionInstance(description, questInstance));
-			this.State = PCQuestState.Active;
-			this.QuestManager.GetState().ActiveQuestInstances.Add(questInstance);
-			Debug.Log($"Quest [{this.GetId()}] started");
-			return questInstance;
-		}
-	}
-
-	/// <summary>
-	/// A started quest, until it succeeds.
-	/// </summary>
-	public class PCQuestInstance : VMSerializableScriptableObject, IConditionContext
-	{
-		[Inject] private PCConditionManager ConditionManager;
-		[Inject] private PCQuestManager QuestManager;
-
-		[field: SerializeField] public PCQuest Quest { get; set; }
-		[field: SerializeField] public string PromisedToLeaderId { get; set; }
-		[field: SerializeField] public List<PCQuestConditionInstance> SuccessConditions { get; private set; } = new List<PCQuestConditionInstance>();
-		[field: SerializeField] public Dictionary<string, object> ContextVariables { get; private set; } = new Dictionary<string, object>();
-
-		public string GetContextId() => this.Quest.GetId();
-
-		public bool CheckSuccessConditions() =>
-			this.ConditionManager.CheckConditions(this.Quest.Asset.SuccessConditionDescriptions, this.Quest.Asset.Data.SuccessDependencies, this);
-
-		public void SucceedQuest()
-		{
-			this.Quest.State = PCQuestState.Completed;
-			this.QuestManager.GetState().ActiveQuestInstances.Remove(this);
-			Debug.Log($"Quest [{this.GetContextId()}] succeeded");
-		}
-	}
-
 	/// <summary>
 	/// A success condition of a started quest.
 	/// </summary>
@@ -153,19 +81,5 @@ namespace PC.Quests
 		public bool TryFullfill() => this.ConditionDescription.Condition.TryFullfillCondition(this.ConditionDescription, this.QuestInstance);
 
 		public bool TryUnfullfill() => this.ConditionDescription.Condition.TryUnfullfillCondition(this.ConditionDescription, this.QuestInstance);
-	}
-
-	[Serializable]
-	public class PCDataQuestsTuple : PCDataNamedTuple
-	{
-		public bool IsPromiseQuest;
-		public string StartingDependencies;
-		public string SuccessDependencies;
-	}
-
-	public class PCQuestAsset : PCAsset<PCDataQuestsTuple>
-	{
-		[field: SerializeField] public List<PCConditionDescription> StartingConditionDescriptions { get; private set; } = new List<PCConditionDescription>();
-		[field: SerializeField] public List<PCConditionDescription> SuccessConditionDescriptions { get; private set; } = new List<PCConditionDescription>();
 	}
 }

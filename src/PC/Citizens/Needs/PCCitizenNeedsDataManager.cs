@@ -30,12 +30,6 @@ namespace PC.Citizens.Needs
 		}
 	}
 
-	public class PCCitizenNeedsDataManagerState : VMSerializableScriptableObject
-	{
-		public Dictionary<string, PCCitizenActivityInstance> ActivitiesByID = new Dictionary<string, PCCitizenActivityInstance>();
-		public Dictionary<string, PCCitizenFulfillmentInstance> ActivitiesFulfillmentsByID = new Dictionary<string, PCCitizenFulfillmentInstance>();
-	}
-
 	/// <summary>
 	/// A need: whether it is positive, its starting value and its activity thresholds.
 	/// </summary>

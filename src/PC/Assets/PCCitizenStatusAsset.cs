@@ -1,0 +1,4 @@
+namespace PC.Citizens.Needs
+{
+    public class PCCitizenStatusAsset : PCAsset<PCDataNamedTuple> { }
+}

@@ -1,0 +1,4 @@
+namespace PC.Laws
+{
+    public class PCLawAsset : PCAsset<PCDataNamedTuple> { }
+}

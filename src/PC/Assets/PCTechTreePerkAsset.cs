@@ -1,0 +1,4 @@
+namespace PC.TechTree
+{
+    public class PCTechTreePerkAsset : PCAsset<PCDataNamedTuple> { }
+}

@@ -1,0 +1,4 @@
+namespace PC.Tokens
+{
+    public class PCTokenAsset : PCAsset<PCDataNamedTuple> { }
+}

@@ -1,0 +1,7 @@
+namespace PC
+{
+	/// <summary>
+	/// A structure being built.
+	/// </summary>
+	public class PCConstructionCommand : VMScriptableObject { }
+}

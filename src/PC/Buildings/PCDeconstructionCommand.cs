@@ -1,0 +1,7 @@
+namespace PC
+{
+	/// <summary>
+	/// A structure being taken down.
+	/// </summary>
+	public class PCDeconstructionCommand : VMScriptableObject { }
+}

@@ -1,0 +1,4 @@
+namespace PC.Citizens
+{
+	public class PCCitizenScheduleManager : VMScriptableObject { }
+}

@@ -1,0 +1,4 @@
+namespace PC
+{
+	public class PCFormulaState : VMSerializableScriptableObject { }
+}

@@ -1,0 +1,6 @@
+namespace PC.GameEvents
+{
+	using PC.Conditions;
+
+	public class PCGameEventHubAsset : PCAssetWithConditions<PCDataHubsTuple> { }
+}

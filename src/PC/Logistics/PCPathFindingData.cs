@@ -1,0 +1,8 @@
+namespace PC.Logistics
+{
+	using VM.Pathfinding;
+
+	public class PCPathFindingData : PCAbstractPathFindingData<PCAStarNode, PCPathFindingData>
+	{
+	}
+}
