@@ -13,9 +13,7 @@ namespace UnityEngine
         public bool activeSelf { get; private set; }
         public Transform transform => (Transform)components[0];
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Engine.LoadingScene, true) { }
 
         internal GameObject(string name, Scene scene, bool active)
@@ -77,7 +75,6 @@ namespace UnityEngine
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         internal virtual void ResetState() => destroyed = false;
     }
 
@@ -88,8 +85,6 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
         public Quaternion rotation = Quaternion.identity;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public System.Collections.IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 position
@@ -141,18 +136,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        private bool _enabled = true;
-        public bool enabled
-        {
-            get => _enabled;
-            set
-            {
-                if (_enabled == value) return;
-                _enabled = value;
-                if (this is MonoBehaviour behaviour && gameObject.activeInHierarchy && behaviour.awoken)
-                    Engine.Send(this, value ? "OnEnable" : "OnDisable");
-            }
-        }
+        public bool enabled { get; } = true;
         public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 

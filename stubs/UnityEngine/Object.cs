@@ -42,13 +42,6 @@ namespace UnityEngine
         /// references that point inside the original point inside the clone.</summary>
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            if (original is ScriptableObject so)
-            {
-                var copy = (ScriptableObject)so.ShallowClone();
-                copy.destroyed = false;
-                copy.name = so.name + "(Clone)";
-                return (T)(Object)copy;
-            }
             GameObject source = original is Component c ? c.gameObject : (GameObject)(Object)original;
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject clone = CloneTree(source, parent ? parent.gameObject.scene : source.scene, map);

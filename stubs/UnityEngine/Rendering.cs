@@ -47,9 +47,8 @@ namespace UnityEngine
     public class Material : Object
     {
         public readonly Dictionary<string, Texture2D> textures = new Dictionary<string, Texture2D>();
-        public readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public void SetTexture(string name, Texture2D value) => textures[name] = value;
-        public void SetFloat(string name, float value) => floats[name] = value;
+        public void SetFloat(string name, float value) { }
     }
 
     public class Renderer : Component
@@ -59,7 +58,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
     }
 }

@@ -39,8 +39,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T> : UnityEventBase
     {
         public void AddListener(Action<T> call) => runtime.Add(call);
-        public void RemoveListener(Action<T> call) => runtime.Remove(call);
-        public void AddPersistentListener(Action<T> call) => persistent.Add(call);
         public void Invoke(T value) => base.Invoke(value);
     }
 }
@@ -97,8 +95,6 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public OptionData() { }
-            public OptionData(string text) => this.text = text;
         }
 
         public class DropdownEvent : UnityEvent<int> { }

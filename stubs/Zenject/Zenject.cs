@@ -28,7 +28,6 @@ namespace Zenject
     public class InjectContext
     {
         public DiContainer Container { get; internal set; }
-        public Type MemberType { get; internal set; }
     }
 
     public class Binding
@@ -120,7 +119,7 @@ namespace Zenject
         {
             Binding binding = bindings.FirstOrDefault(b => b.Contracts.Contains(type));
             if (binding == null) return parent?.TryResolve(type);
-            object value = binding.Get(new InjectContext { Container = this, MemberType = type });
+            object value = binding.Get(new InjectContext { Container = this });
             if (queued.Remove(value)) Inject(value);
             return value;
         }
@@ -220,12 +219,6 @@ namespace Zenject
             return this;
         }
 
-        public ConcreteBinder<T> FromNew()
-        {
-            Binding.Provider = _ => container.Instantiate(typeof(T));
-            return this;
-        }
-
         /// <summary>The component is injected before it gets Awake.</summary>
         public ConcreteBinder<T> FromNewComponentOnNewGameObject()
         {
@@ -297,7 +290,6 @@ namespace Zenject
 
     public class PlaceholderFactory<TValue> : PlaceholderFactoryBase
     {
-        public virtual TValue Create() => (TValue)CreateInternal();
     }
 
     public interface IFactory<TParam1, TValue>
@@ -350,7 +342,6 @@ namespace Zenject
     public class FactoryBinder<TParam1, TValue, TFactory> : FactoryBinderBase<TValue, TFactory> where TFactory : PlaceholderFactoryBase
     {
         internal FactoryBinder(DiContainer container) : base(container) { }
-        public void FromMethod(Func<DiContainer, TParam1, TValue> method) => Use(a => method(Container, (TParam1)a[0]));
 
         /// <summary>Each creation goes through a new instance of the given factory.</summary>
         public void FromFactory<TCustomFactory>() where TCustomFactory : IFactory<TParam1, TValue> =>
