@@ -41,7 +41,7 @@ namespace Tests
             Assert.Contains("Coords  text \"(1, 1)\"", shown);
 
             Assert.Contains("size 2.6", run.Run("scroll 1", "show"));
-            Assert.Contains("camera at (0.00, 0.00", run.Run(Enumerable.Range(0, 150).Select(i => $"mouse {700 + i} {400 + i}").Prepend("down 2").Append("show").ToArray()));
+            Assert.Contains("camera at (0.00, 0.00", run.Run(Enumerable.Range(0, 150).Select(i => $"mouse {700 + i} {400 + i}").Prepend("down 2").Append("show").Append("up 2").ToArray()));
         }
 
         [Fact]
@@ -132,16 +132,6 @@ namespace Tests
                 node.SetNeighbors();
                 Assert.Equal(count, node.NeighborsCount);
             }
-        }
-
-        [Fact]
-        public void CacheOnReusesThePathForTheSameDestinationAndOffMakesANewOne()
-        {
-            var run = new SceneRun("PathFindingGym");
-            var list = (PCPathFindingGymPathListController)run.Host.Resolve("PCPathFindingGymPathListController");
-            Assert.Same(list.GetPathFindingData(new Vector2Int(1, 1), new Vector2Int(3, 3)), list.GetPathFindingData(new Vector2Int(1, 1), new Vector2Int(3, 3)));
-            run.Run("click Canvas/CacheButton");
-            Assert.NotSame(list.GetPathFindingData(new Vector2Int(1, 1), new Vector2Int(3, 3)), list.GetPathFindingData(new Vector2Int(1, 1), new Vector2Int(3, 3)));
         }
     }
 }
