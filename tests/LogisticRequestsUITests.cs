@@ -25,7 +25,7 @@ namespace Tests
 
         private void Record(string message, string stackTrace, LogType type) => log.Add(message);
 
-        private void Open(string mode) => run = new SceneRun("LogisticRequestsUI:" + mode);
+        private void Open(string mode, string dataFolder = null) => run = new SceneRun("LogisticRequestsUI:" + mode, dataFolder);
 
         private IEnumerable<GameObject> Rows(string list) =>
             run.Host.Find(Panel + list + "/Rows").transform.Cast<Transform>().Select(t => t.gameObject).Where(g => g.activeSelf);
@@ -168,7 +168,7 @@ namespace Tests
             string data = Directory.CreateTempSubdirectory().FullName, needs = "PCGameNeedsDataManager.json";
             File.WriteAllText(Path.Combine(data, needs), File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", needs))
                 .Replace("\"health\", \"IsPositive\": false, \"Value\": 45", "\"health\", \"IsPositive\": false, \"Value\": 55"));
-            run = new SceneRun("LogisticRequestsUI:Diseases", data);
+            Open("Diseases", data);
             Assert.Contains("Hidden(4)", Info);
             Assert.Equal(Enumerable.Repeat(Color.magenta, 4), Colors("Diseases", "Status"));
         }
