@@ -69,12 +69,12 @@ namespace Tests
         }
 
         [Fact]
-        public void RunRebuildsTheListsSoAFlagSetBeforeItIsLostAndTheChoiceFails()
+        public void RunChoosesTheFulfilmentFlaggedSinceTheFindStepAndClearNeedsNoFindStep()
         {
             Flag("eat_stew");
             Command.Run();
-            Assert.Equal(2, log.Count(l => l == Choice + "Failed"));
-            Assert.Null(Citizen.NeedManager.CurrentExecutionCommand);
+            Assert.Contains(Choice + "Completed [eat][eat_stew]", log);
+            ScriptableObject.CreateInstance<PCCitizenNeedsGymChooseActivityCommand>().Clear();
         }
 
         [Fact]
@@ -98,6 +98,7 @@ namespace Tests
         {
             var dataManager = (PCCitizenNeedsDataManager)run.Host.Resolve("PCCitizenNeedsDataManager");
             dataManager.Needs[1].ActivityThresholds[0].Item3 = "dance";
+            Command.Clear();
             Command.Run();
             Assert.Contains(log, l => l.EndsWith("cannot find activity data for [dance]"));
             Assert.Empty(Command.FulfilmentsByActivity.Single(a => a.Key.Item3 == "dance").Value);

@@ -54,6 +54,8 @@ namespace Tests
             Assert.Contains("Dest:  (4, 8)\"\n      State  text \"Ready (cached)\"", shown);
             Assert.Contains("Dest:  (8, 5)\"\n      State  text \"Not Exists\"", shown);
             Assert.Matches("Dest:  \\(4, 8\\)\"\n      State  text \"Ready\n\\(\\d+\\|\\d+ms\\|C:3.5\\)", shown);
+            // the highlighted cached row has its own capsule
+            Assert.Contains("#FF0000", shown.Split("Capsules")[1].Split("Gym")[0]);
 
             shown = run.Run("hover Canvas/PathList/PathView(Clone)#2", "show");
             Assert.Equal("ABBBC...........", Grid(shown, "_PathsTexture").Split('\n')[1]);

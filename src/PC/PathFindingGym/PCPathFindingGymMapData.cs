@@ -14,7 +14,9 @@ namespace PC.PathFindingGym
         [SerializeField]
         public List<(Vector2Int, Vector2Int)> Paths { get; private set; }
 
+        [SerializeField]
         private int NewMapWidth;
+        [SerializeField]
         private int NewMapHeight;
 
         public bool IsAnyMapDataSerialized => MapData != null;

@@ -56,8 +56,8 @@ namespace PC.PathFindingGym
             // Clearing first means repeated calls never attach a handler twice.
             ClearCallbacks();
 
-            // A path that is already calculated or Ready gets no subscriptions and only shows the
-            // cached label.
+            // A path that is already calculated or Ready gets no subscriptions; it shows the cached
+            // label and its capsule at once.
             if (!LogisticPath.IsCalculated() && LogisticPath.PathFindingData.PathState != EPathState.Ready)
             {
                 LogisticPath.Calculated += OnCalculated;
@@ -67,6 +67,7 @@ namespace PC.PathFindingGym
             else
             {
                 State.SetText("Ready (cached)");
+                SpawnMapVisualization(LogisticPath);
             }
 
         }

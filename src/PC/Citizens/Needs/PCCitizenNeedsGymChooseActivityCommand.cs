@@ -28,7 +28,7 @@ namespace PC.Citizens.Needs
 			// Order by need priorities
 			PossibleActivitiesByWeight = possibleActivities.GroupBy(a => a.Item1.Item4).OrderByDescending(a => a.Key).ToList();
 
-			// The dictionary is rebuilt on every run. Dictionary.Add throws if two needs report
+			// The dictionary is rebuilt on every find step. Dictionary.Add throws if two needs report
 			// the same activity tuple.
 			FulfilmentsByActivity.Clear();
 			foreach (var possibleActivity in possibleActivities)
@@ -50,12 +50,13 @@ namespace PC.Citizens.Needs
 		}
 
 		/// <summary>
-		/// Finding and choosing run together, so a choice always uses freshly built lists whose
-		/// flags are all false.
+		/// The lists are built only while they are empty, so a choice uses the flags set since the
+		/// last find step.
 		/// </summary>
 		public override void Run()
 		{
-			this.FindPossibleActivitiesAndFulfillments();
+			if (this.FulfilmentsByActivity.Count == 0)
+				this.FindPossibleActivitiesAndFulfillments();
 			this.ChooseActivityAndFulfilment();
 		}
 
@@ -105,8 +106,7 @@ namespace PC.Citizens.Needs
 		{
 			base.Clear();
 
-			// This throws if Clear runs before the find step, because the list is still null.
-			this.PossibleActivitiesByWeight.Clear();
+			this.PossibleActivitiesByWeight?.Clear();
 			this.FulfilmentsByActivity.Clear();
 		}
 	}
