@@ -34,10 +34,9 @@ public class PCTestIconsWithNamesViewModel : MonoBehaviour
     public GameObject TokenPrefab;
 
     /// <summary>
-    /// This runs on every enable, but the templates are gone after the first pass, so enabling the
-    /// component a second time would instantiate from destroyed objects.
+    /// This runs once, when the component first starts: the templates are gone after it.
     /// </summary>
-    private void OnEnable()
+    private void Start()
     {
         // Each row needs a text child for the translated name and at least two Image children;
         // index 1 gets the icon, which implies index 0 is another image such as the row

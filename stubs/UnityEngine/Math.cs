@@ -75,6 +75,7 @@ namespace UnityEngine
     {
         public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Math.Clamp(t, 0, 1);
+        public static int FloorToInt(float f) => (int)Math.Floor(f);
     }
 
     public static class Random

@@ -266,9 +266,9 @@ namespace PC.GameEvents
 		}
 
 		/// <summary>
-		/// Builds one line per condition that appears in the results, in description order. Button
-		/// i is the i-th description that had a result. If some descriptions are missing from the
-		/// results, button indexes no longer match the ElementAt(buttonNo) lookup in ButtonClicked.
+		/// Builds one line per condition that appears in the results, in description order. A
+		/// button's index is its description's position, as the ElementAt(buttonNo) lookup in
+		/// ButtonClicked expects.
 		/// With null results the whole log, header included, becomes "No conditions".
 		/// </summary>
 		private string displayConditionsList(string log, IReadOnlyDictionary<string, object> conditionsResultsValues, IReadOnlyCollection<PCConditionDescription> descriptions, IConditionContext context,
@@ -300,8 +300,8 @@ namespace PC.GameEvents
 
 						conditionDetailsText[description.Id] = conditionDetailsText[description.Id] + tags + details;
 						addButtonWithIndex(i, description.Condition.AutofillMode);
-						++i;
 					}
+					++i;
 				}
 				log = displayCollectedInfo(conditionDetailsText, log);
 			}

@@ -59,8 +59,7 @@ namespace PC.GameEvents
             // the same object before unloading.
             InputManager.EnableInputContext(PC.PCInput.EInputContext.Debug, gameObject);
 
-            // Runs before ContentMode is chosen below, so in Events mode the toggle state applies
-            // first and may then be overwritten with AllEvents.
+            // In Events mode this sets the content from the toggle, and the choice below keeps it.
             refreshDropdownMode();
             ShowHideExtraInfoLabel();
 
@@ -71,7 +70,7 @@ namespace PC.GameEvents
             SelectEventDropdown.ContentMode =
                 Mode == ConditionsDebugUIMode.AllWaitingQuests
                     ? PCGameDebugEventsSelectEventDropdown.EventsDropdownContentMode.WaitingQuests
-                    : PCGameDebugEventsSelectEventDropdown.EventsDropdownContentMode.AllEvents;
+                    : SelectEventDropdown.ContentMode;
             if (Mode == ConditionsDebugUIMode.InGameComments)
             {
                 SelectEventDropdown.ContentMode =
@@ -287,8 +286,10 @@ namespace PC.GameEvents
 
         public void OnTryFindButtonTapped()
         {
-            // Assumes an event is selected; an empty list yields null and the next line throws.
+            // An empty list yields null, and then there is nothing to find.
             var eventInstance = SelectEventDropdown.GetSelectedEvent();
+            if (eventInstance == null)
+                return;
 
             var result = BuildingManager.GetState().GetAllDerelictsWithEvent(eventInstance.HubAsset.Data.ID);
             if (result.Count == 0)
@@ -314,9 +315,9 @@ namespace PC.GameEvents
             // absent.
             var questInGame = QuestManager.GetState()._QuestsById[quest.GetId()];
 
-            // First throws if no active instance uses this quest, e.g. when it finished after the
-            // list was built.
-            return QuestManager.GetState().ActiveQuestInstances.First((questInstances) =>
+            // Null if no active instance uses this quest, e.g. when it finished after the list was
+            // built.
+            return QuestManager.GetState().ActiveQuestInstances.FirstOrDefault((questInstances) =>
             {
                 return questInstances.Quest == questInGame;
             });

@@ -241,11 +241,10 @@ namespace PC.PathFindingGym
         private Vector2Int GetMouseToTileCoords()
         {
             // World units times 100 give pixels, and pixels divided by TileSize give the tile
-            // index. The int cast truncates toward zero, so positions just left of or below the
-            // origin still give tile 0.
+            // index, rounded down so positions left of or below the origin give negative tiles.
             Vector3 mousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition) * 100;
 
-            return new Vector2Int((int)mousePosition.x / TileSize, (int)mousePosition.y / TileSize);
+            return new Vector2Int(Mathf.FloorToInt(mousePosition.x / TileSize), Mathf.FloorToInt(mousePosition.y / TileSize));
         }
     }
 

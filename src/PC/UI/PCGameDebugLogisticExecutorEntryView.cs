@@ -31,7 +31,8 @@ namespace PC.UI
 				Citizen.SetText("No Citizen!");
 			}
 			
-			PCGameDebugLogisticRequestsController.SetCoordText(Executor.ExecutorBase.LogisticPoint.Tile, BaseCoords);
+			if (Executor.ExecutorBase)
+				PCGameDebugLogisticRequestsController.SetCoordText(Executor.ExecutorBase.LogisticPoint.Tile, BaseCoords);
 
 			RefreshExecutorLockStatus();
 

@@ -30,8 +30,8 @@ namespace IXRANEX.Gyms.SaveLoad
         }
 
         /// <summary>
-        /// Clear does nothing if PreInitialize never ran. Archetypes are destroyed before the state
-        /// that holds them in its dictionary.
+        /// Clear does nothing if PreInitialize never ran. Archetypes are destroyed, with the
+        /// instances they hold, before the state that holds them in its dictionary.
         /// </summary>
         public void Clear()
         {
@@ -42,6 +42,11 @@ namespace IXRANEX.Gyms.SaveLoad
 
             foreach (VMSaveLoadAssetRuntimeArchtype runtimeArchtype in this.RuntimeState.Id2AssetRuntimeArchtypes.Values)
             {
+                foreach (VMSaveLoadAssetRuntimeInstance runtimeInstance in runtimeArchtype.Instances)
+                {
+                    DestroyImmediate(runtimeInstance);
+                }
+
                 // DestroyImmediate is used so the objects are gone at once and Load can rebuild
                 // them within the same call.
                 DestroyImmediate(runtimeArchtype);

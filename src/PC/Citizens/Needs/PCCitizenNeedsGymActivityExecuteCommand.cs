@@ -22,6 +22,7 @@ namespace PC.Citizens.Needs
             ActivityInstance = activityAsset;
             FulfillmentInstance = fulfillmenInstance;
             ActivityTargetBuilding = activityTargetBuilding;
+            GetExecutor = executor;
         }
         public void Execute(PCCitizen executor)
         {
@@ -47,7 +48,7 @@ namespace PC.Citizens.Needs
         public void OverrideUsageSlots(PCStructureContentUsageSlots slots)
         {
         }
-        public PCCitizen GetExecutor { get; }
+        public PCCitizen GetExecutor { get; private set; }
         public void Dispose()
         {
             // Disposing destroys this object immediately, so it must not be used afterwards.
