@@ -28,7 +28,7 @@ namespace PC.PathFindingGym
             this.AStarTiles = aStarTiles;
         }
         
-        public override void CheckForIgnore(PCPathFindingGymAstarNode start, PCPathFindingGymAstarNode goal, int threadoutputData, PCPathFindingGymPathFindingData outputData)
+        public override void CheckForIgnore(PCPathFindingGymAstarNode start, PCPathFindingGymAstarNode goal, int thread, PCPathFindingGymPathFindingData outputData)
         {}
         
         /// <summary>

@@ -17,10 +17,10 @@ namespace PC.Citizens.Needs
         [field: SerializeField] public bool IsLocked { get; set; }
         [field: SerializeField] public bool IsCompleted { get; private set; }
 
-        public void Initialize(PCCitizenActivityInstance activityAsset, PCCitizenFulfillmentInstance fulfillmenInstance, PCStructureInstance activityTargetBuilding, PCCitizen executor)
+        public void Initialize(PCCitizenActivityInstance activityInstance, PCCitizenFulfillmentInstance fulfillmentInstance, PCStructureInstance activityTargetBuilding, PCCitizen executor)
         {
-            ActivityInstance = activityAsset;
-            FulfillmentInstance = fulfillmenInstance;
+            ActivityInstance = activityInstance;
+            FulfillmentInstance = fulfillmentInstance;
             ActivityTargetBuilding = activityTargetBuilding;
             GetExecutor = executor;
         }
