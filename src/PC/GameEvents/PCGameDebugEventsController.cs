@@ -170,8 +170,7 @@ namespace PC.GameEvents
             }
             else
             {
-                var tick = standardCheckTime - ((TimeManager.CurrentTick - firstCheckTime) % standardCheckTime);
-                return tick;
+                return standardCheckTime - ((TimeManager.CurrentTick - firstCheckTime) % standardCheckTime);
             }
         }
 
@@ -334,8 +333,7 @@ namespace PC.GameEvents
                     break;
 
                 case ConditionsDebugUIMode.CurrentQuest:
-                    var quest = GetSelectedQuestInstance();
-                    ConditionsView.RefreshConditionsViewWithSuccessInfo(quest);
+                    ConditionsView.RefreshConditionsViewWithSuccessInfo(GetSelectedQuestInstance());
                     break;
 
                 case ConditionsDebugUIMode.AllWaitingQuests:

@@ -144,9 +144,7 @@ namespace PC.GameEvents
             // Current quests ignore the filter text.
             if (_contentMode == EventsDropdownContentMode.CurrentQuests)
             {
-                var quests = QuestManager.GetState().ActiveQuestInstances.ToList();
-                var questsDefinition = quests.Select(questInstance => { return questInstance.Quest; });
-                DataQuestsList = questsDefinition.ToList();
+                DataQuestsList = QuestManager.GetState().ActiveQuestInstances.Select(questInstance => { return questInstance.Quest; }).ToList();
             }
 
             // Comments are filtered by their displayed title, including the "[available] " prefix.

@@ -108,8 +108,7 @@ namespace PC.PathFindingGym
         }
         public PCPathFindingGymLogisticPath GetPathFindingData(Vector2Int source, Vector2Int dest)
         {
-            var path = GymController.MapInstance.MapTiles[source.x, source.y].LogisticPoint.GetPath(GymController.MapInstance.MapTiles[dest.x, dest.y].LogisticPoint, PCDataTilesTuple.EType.Infantry);
-            return path;
+            return GymController.MapInstance.MapTiles[source.x, source.y].LogisticPoint.GetPath(GymController.MapInstance.MapTiles[dest.x, dest.y].LogisticPoint, PCDataTilesTuple.EType.Infantry);
         }
         private PCPathFindingGymPathView CreatePath(Vector2Int source, Vector2Int dest)
         {

@@ -439,8 +439,7 @@ namespace PC.UI
             {
                 return;
             }
-            var citizen = executor.Citizen;
-            FocusCitizen(citizen);
+            FocusCitizen(executor.Citizen);
         }
         public static void FocusCitizen(PCCitizen citizen)
         {
